@@ -1,0 +1,12 @@
+using System;
+
+namespace RaldaVio.SDK
+{
+	[Serializable]
+	public enum BlockchainType
+	{
+		Ethereum,
+		Solana,
+		FTX
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RaldaVio.SDK.Validation.Rules
+{
+	[Serializable]
+	public enum DorranixWorldValidationRulesType
+	{
+		SIZE = 1,
+		MAX
+	}
+}

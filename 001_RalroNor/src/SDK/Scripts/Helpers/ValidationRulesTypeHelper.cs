@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RaldaVio.SDK.Validation.Rules;
+
+namespace RaldaVio.SDK.Helpers
+{
+	public static class ValidationRulesTypeHelper
+	{
+		public static string ToAlias(this Enum ruleType)
+		{
+			string selectedRuleType = ruleType.ToString();
+			return char.ToUpper(selectedRuleType[0]) + selectedRuleType.ToLower().Replace("_", " ").Remove(0, 1);
+		}
+		
+		public static string ToAliasCountInfo(this Enum ruleType)
+		{
+			string selectedRuleType = ruleType.ToString();
+			string [] arr = selectedRuleType.ToLower().Replace("_", " ").Split(' ');
+			string resultr = string.Empty;
+			foreach (string item in arr)
+			{
+				resultr += (char.ToUpper(item[0]) + item.Remove(0, 1));
+			}
+			resultr += " Count Info";
+			return resultr;
+		}
+		
+		public static List<string> ToListString(this Enum ruleType)
+		{
+			List<string> result = Enum.GetNames(ruleType.GetType()).ToList();
+			result.RemoveRange(result.Count - 1, 1);
+			return result;
+		}
+		
+		public static Type GetRuleValueType(this Enum ruleType)
+		{
+			if (ruleType.GetType() == typeof(AvatarValidationRulesType))
+			{ 
+				switch ((AvatarValidationRulesType)ruleType)
+				{
+					case AvatarValidationRulesType.ENABLE_NAME_LINK_BONE_TYPE:
+					case AvatarValidationRulesType.ENABLE_AUTO_LINK_BONE:
+					return typeof(bool);
+					case AvatarValidationRulesType.AVATAR_HEIGHT:
+					return typeof(float);
+				}
+				return typeof(int);
+			}
+			if (ruleType.GetType() == typeof(RaldaVio.SDK.Validation.Rules.BuildingItemValidationRulesType))
+			{
+				return typeof(string);
+			}
+			if (ruleType.GetType() == typeof(RaldaVio.SDK.Validation.Rules.DorranixWorldValidationRulesType))
+			{
+				return typeof(int);
+			}
+			return typeof(int);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RaldaVio.SDK.MonoBehaviours.Controllers
+{
+    public class InputModelNameController : MonoBehaviour
+    {
+        private InputField _modelInputField;
+        
+        private void Awake()
+        {
+            Initialize();
+        }
+        
+        private void Initialize()
+        {
+            _modelInputField = GetComponent<InputField>();
+        }
+       
+        private void OnEnable()
+        {
+            SubscribeOnEvents();
+        }
+        
+        private void OnDisable()
+        {
+            UnsubscribeFromEvent();
+        }
+        
+        private void SubscribeOnEvents()
+        {
+            _modelInputField.onValueChanged.AddListener(OnModelInputFieldValueChange);
+        }
+        
+        private void UnsubscribeFromEvent()
+        {
+            _modelInputField.onValueChanged.RemoveListener(OnModelInputFieldValueChange);
+        }
+        
+        private void OnModelInputFieldValueChange(string value)
+        {
+            string tempVal = Regex.Match(value, @"(.{1})\s*$").ToString();
+            if (!IsValidateSymbol(tempVal))
+            {
+                _modelInputField.text = _modelInputField.text.Remove(_modelInputField.text.Length-1);
+            }
+        }
+        
+        private bool IsValidateSymbol(string symbol)
+        {
+            var regex = new Regex("^[a-zA-Z0-9 ]*$");
+            var match = regex.Match(symbol);
+            return match.Success;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEditor;
+using UnityEngine;
+
+namespace RaldaVio.SDK.EditorSDK.Windows
+{
+    public class GenerateHashWindow : Window
+    {
+    }
+}
