@@ -27,10 +27,10 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         {
             switch (interactionConfig.GetInteractionType)
             {
-                case BuildingInteractionType.Door:
+                case BuildingInteractionType.DOOR:
                     _interactionEditor = new DoorInteractionConfigEditor();
                     break;
-                case BuildingInteractionType.Sitting:
+                case BuildingInteractionType.SITTING:
                     _interactionEditor = new SittingInteractionConfigEditor();
                     break;
                 default:

@@ -63,10 +63,10 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             Texture2D normalViewBG = (Texture2D)EditorGUIUtility.Load("ImportWindow/NormalViewBG.png");
             Texture2D hoverViewBG = (Texture2D)EditorGUIUtility.Load("ImportWindow/HoverViewBG.png");
 
-            _avatarImportView = new ImportView(BundleObjectType.Avatar, normalViewBG, hoverViewBG);
-            _buildingItemImportView = new ImportView(BundleObjectType.BuildingItem, normalViewBG, hoverViewBG);
-            _InventoryObjectImportView = new ImportView(BundleObjectType.InventoryObject, normalViewBG, hoverViewBG);
-            _dorranixWorldImportView = new ImportView(BundleObjectType.DorranixWorlds, normalViewBG, hoverViewBG);
+            _avatarImportView = new ImportView(BundleObjectType.AVATAR, normalViewBG, hoverViewBG);
+            _buildingItemImportView = new ImportView(BundleObjectType.BUILDING_ITEM, normalViewBG, hoverViewBG);
+            _InventoryObjectImportView = new ImportView(BundleObjectType.INVENTORY_OBJECT, normalViewBG, hoverViewBG);
+            _dorranixWorldImportView = new ImportView(BundleObjectType.DORRANIX_WORLD, normalViewBG, hoverViewBG);
 
             _avatarImportView.OnDroppedFiles += DroppedFiles;
             _buildingItemImportView.OnDroppedFiles += DroppedFiles;

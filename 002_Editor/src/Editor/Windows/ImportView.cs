@@ -36,16 +36,16 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             switch (_bundleType)
             {
-                case BundleObjectType.Avatar:
+                case BundleObjectType.AVATAR:
                     labelName = "Avatar";
                     break;
-                case BundleObjectType.Building:
+                case BundleObjectType.BUILDING_ITEM:
                     labelName = "Building\nItem";
                     break;
-                case BundleObjectType.Inventory:
+                case BundleObjectType.INVENTORY_OBJECT:
                     labelName = "Inventory\nObject";
                     break;
-                case BundleObjectType.World:
+                case BundleObjectType.DORRANIX_WORLD:
                     labelName = "Dorranix\nWorld";
                     break;
             }

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using RaldaVio.SDK.Configuration;
 using RaldaVio.SDK.DTO;
 using RaldaVio.SDK.DTO.BundleObject;
 using RaldaVio.SDK.DTO.Validation;

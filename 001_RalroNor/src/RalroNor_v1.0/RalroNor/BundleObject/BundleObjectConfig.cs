@@ -279,7 +279,7 @@ namespace RaldaVio.SDK.BundleObject
         #region Web Section
         public void CheckBundlesLimit(Action<string> success, Action<string> error)
         {
-            var link = "https://upload.example/avatars/api/Upload/checkLimitAssetBundle?type=" +
+            var link = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.CHECK_LIMIT_ASSET_BUNDLE +
                        BundleType.ToString();
             NetworkManager.CreateGetRequest(link, success, error);
         }

@@ -4,8 +4,12 @@ namespace RaldaVio.SDK
 {
     public class URLContainer
     {
-        public const string BASE_IMPORT_ADDRESS = "https://import.example/avatars/";
-        public const string BASE_IDENTITY_ADDRESS = "https://identity.example/Identity/";
+        /// <summary>Environment variable that points every address at one server (e.g. "http://127.0.0.1:5000/"); unset, the addresses below stand.</summary>
+        public const string SERVER_URL_VARIABLE = "RALDAVIO_SERVER_URL";
+        private static readonly string s_ServerUrl = Environment.GetEnvironmentVariable(SERVER_URL_VARIABLE);
+
+        public static readonly string BASE_IMPORT_ADDRESS = Address("https://import.example/avatars/");
+        public static readonly string BASE_IDENTITY_ADDRESS = Address("https://identity.example/Identity/");
         
         public const string ACTUAL_VERSION_SDK = "api/Version/Current";
         public const string LOGIN = "api/Account/login";
@@ -13,15 +17,32 @@ namespace RaldaVio.SDK
         public const string GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE = "api/Bundle/GetBundleInfoListByContentType?type=";
         public const string UPLOAD_BUNDLE = "api/Bundle";
         public const string UPLOAD_WORLD_BUNDLE = "api/Bundle/UploadAssetBundleWorld";
-        public const string BUNDLES_PREVIEW_LINK = "https://import.example/assetBundles/{0}.png";
+        public static readonly string BUNDLES_PREVIEW_LINK = Address("https://import.example/assetBundles/{0}.png");
         public const string REMOVE_BUNDLE = "api/Bundle?id=";
         public const string GET_RULES = "api/Rules";
+        public const string CHECK_LIMIT_ASSET_BUNDLE = "api/Upload/checkLimitAssetBundle?type=";
+        public const string GET_SOLANA_WORLDS = "api/Solana/getSolanaWorldsTypeByUser";
         
-        public const string OPEN_SEA_API = "https://api.opensea.io/api/v1";
+        public static readonly string OPEN_SEA_API = Address("https://api.opensea.io/api/v1");
         public const string OPEN_SEA_KEY_HEADER = "X-API-KEY";
         public const string OPEN_SEA_KEY = "YOUR_OPENSEA_API_KEY";
 
         public const string WORLDS_CONTRACT_ADDRESS = "YOUR_WORLDS_CONTRACT_ADDRESS";
+
+        // An explicit static constructor: the addresses are formed when URLContainer is first used, not earlier.
+        static URLContainer()
+        {
+        }
+
+        // The address itself, or the server of RALDAVIO_SERVER_URL with the same path (e.g. "avatars/").
+        private static string Address(string own)
+        {
+            if (string.IsNullOrEmpty(s_ServerUrl))
+                return own;
+
+            string path = own.Substring(own.IndexOf('/', own.IndexOf("//", StringComparison.Ordinal) + 2) + 1);
+            return s_ServerUrl.TrimEnd('/') + "/" + path;
+        }
     }
     
     public class VersionSDK

@@ -39,8 +39,8 @@ namespace RaldaVio.SDK.Helpers
 			{ 
 				switch ((AvatarValidationRulesType)ruleType)
 				{
-					case AvatarValidationRulesType.ENABLE_NAME_LINK_BONE_TYPE:
-					case AvatarValidationRulesType.ENABLE_AUTO_LINK_BONE:
+					case AvatarValidationRulesType.PARTICLE_TRAILS_ENABLED:
+					case AvatarValidationRulesType.PARTICLE_COLLISION_ENABLED:
 					return typeof(bool);
 					case AvatarValidationRulesType.AVATAR_HEIGHT:
 					return typeof(float);

@@ -40,7 +40,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         {
             if (args.Error != null)
             {
-                UnityEngine.Debug.Log(args.Error.Message);
+                UnityEngine.Debug.LogError(GetErrorMessage(args.Error));
             }
             else
             {          
@@ -53,7 +53,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         {
             if (args.Error != null)
             {
-                UnityEngine.Debug.Log(args.Error.Message);
+                UnityEngine.Debug.LogError(GetErrorMessage(args.Error));
             }
             else
             {
@@ -62,6 +62,18 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
             }
         }      
        
+        private static string GetErrorMessage(Exception error)
+        {
+            var response = (error as WebException)?.Response;
+            if (response == null)
+                return error.Message;
+
+            using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
+            {
+                return $"{error.Message} {reader.ReadToEnd()}";
+            }
+        }
+
         public T GetFromJsonData<T>() where T : class
         {
             return UnityEngine.JsonUtility.FromJson<T>(_data);

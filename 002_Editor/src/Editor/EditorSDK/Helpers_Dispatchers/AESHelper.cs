@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using RaldaVio.SDK.EditorSDK.Controllers;
 using UnityEngine;
 
-namespace RaldaVio.SDK.EditorSDK.Helpers_Dispatchers
+namespace RaldaVio.SDK.EditorSDK.Helpers
 {
     public class AESHelper
     {

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEditor;
 
-namespace RaldaVio.SDK.EditorSDK.Helpers_Dispatchers
+namespace RaldaVio.SDK.EditorSDK.Helpers
 {
     public class EditorCoroutineHelper
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace RaldaVio.SDK.EditorSDK.Helpers_Dispatchers
+namespace RaldaVio.SDK.EditorSDK.Helpers
 {
     public class UnityMainThreadDispatcher
     {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RaldaVio.SDK.BundleObject;
+using RaldaVio.SDK.Managers;
 using UnityEditor;
 
 namespace RaldaVio.SDK.EditorSDK.UploadedContent
@@ -10,7 +11,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
     public class UploadedContentData
     {
         public UploadedContentContainer Container = null;
-        public List<UploadedContentElement> Content => Container.Content;
+        public List<AssetBundleDTO> Content => Container.Content;
 
         public void SetupData(string response)
         {
@@ -24,7 +25,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
     [Serializable]
     public class UploadedContentContainer
     {
-        public List<UploadedContentElement> Content;
+        public List<AssetBundleDTO> Content;
         public void Clear()
         {
             Content?.Clear();
@@ -32,7 +33,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
     }
     
     [Serializable]
-    public class UploadedContentElement
+    public class AssetBundleDTO
     {
         public int id;
         public string name;
@@ -59,7 +60,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
         public void StartDownloadContent()
         {
-            BundlesNetworkManager.GetAssetBundles(GetAssetBundlesResponse);
+            NetworkManager.GetAssetBundles(GetAssetBundlesResponse);
         }
         
         private void GetAssetBundlesResponse(string response)
@@ -68,7 +69,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             OnDownloadedContent?.Invoke();
         }
 
-        public List<UploadedContentElement> GetContentByType(BundleObjectType contentType)
+        public List<AssetBundleDTO> GetContentByType(BundleObjectType contentType)
         {
             if (_uploadedContent != null && _uploadedContent.Content != null && _uploadedContent.Content.Count > 0)
             {

@@ -1,16 +1,7 @@
 using System;
 
-namespace RaldaVio.SDK.EditorSDK.Validation
+namespace RaldaVio.SDK.Validation.Message
 {
-    [Serializable]
-    [Flags]
-    public enum ValidationMessageType
-    {
-        ERROR = 2,
-        EXCEPTION = 4,
-        INFO = 8
-    }
-    
     [Serializable]
     public enum ValidationStatusType
     {
@@ -24,6 +15,10 @@ namespace RaldaVio.SDK.EditorSDK.Validation
         public ValidationMessageType MsgType;
         public string Title;
         public string Message;
+
+        public ValidationMessage()
+        {
+        }
         
         public ValidationMessage(ValidationMessageType msgType, string title, string message)
         {

@@ -95,7 +95,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
         public override void OnEnable()
         {
             base.OnEnable();
-            _target.BundleType = BundleObjectType.WORLD;
+            _target.BundleType = BundleObjectType.DORRANIX_WORLD;
             _editSpawnPoint = false;
             _edit360PreviewPoint = false;
             _spawnPointRotation = Quaternion.identity;

@@ -3,11 +3,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
-using RaldaVio.SDK.Constants;
 using RaldaVio.SDK.DTO;
 using RaldaVio.SDK.DTO.BundleObject.Additional;
 using RaldaVio.SDK.DTO.Validation;
-using RaldaVio.SDK.DTO.Validation.Messages;
 using RaldaVio.SDK.BundleObject.BuildingInteraction;
 using RaldaVio.SDK.Helpers;
 using RaldaVio.SDK.Validation.Message;
@@ -469,7 +467,7 @@ namespace RaldaVio.SDK.BundleObject
 
             foreach (var interaction in InteractionsObj)
             {
-                if (interaction.Validate().isValidated == false) return false;
+                if (interaction.Validate().isValid == false) return false;
             }
 
             return true;

@@ -1,11 +1,9 @@
 using RaldaVio.SDK.BundleObject;
 using RaldaVio.SDK.EditorSDK.Controllers;
 using RaldaVio.SDK.EditorSDK.Helpers;
-using RaldaVio.SDK.EditorSDK.Helpers.UI;
 using RaldaVio.SDK.EditorSDK.UploadedContent;
 using UnityEditor;
 using UnityEngine;
-using static RaldaVio.SDK.EditorSDK.Helpers.WindowsHelper;
 
 namespace RaldaVio.SDK.EditorSDK.Windows
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEditor;
-using static RaldaVio.SDK.EditorSDK.Helpers.WindowsHelper;
 using RaldaVio.SDK.EditorSDK.Helpers;
-using RaldaVio.SDK.EditorSDK.Helpers.UI;
 using RaldaVio.SDK.DTO;
 using RaldaVio.SDK.EditorSDK.Controllers;
 

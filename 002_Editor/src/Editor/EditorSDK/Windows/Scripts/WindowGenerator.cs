@@ -2,8 +2,6 @@ using RaldaVio.SDK.BundleObject;
 using RaldaVio.SDK.DTO;
 using RaldaVio.SDK.EditorSDK.Controllers;
 using RaldaVio.SDK.EditorSDK.Helpers;
-using RaldaVio.SDK.EditorSDK.SceneItems;
-using RaldaVio.SDK.EditorSDK.UploadedContent.PopUps;
 using RaldaVio.SDK.Helpers;
 using System;
 using UnityEditor;

@@ -15,7 +15,6 @@ using System.Text;
 using Ionic.Zip;
 using UnityEditor;
 using UnityEngine;
-using RaldaVio.SDK.BundleObject.Helpers;
 using RaldaVio.SDK.MonoBehaviours.Controllers;
 using UnityEditor.SceneManagement;
 using UnityEngine.SceneManagement;
@@ -103,7 +102,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         {
             get
             {
-                if (GetBundleObject == null) return BundleObjectType.FLOORING;
+                if (GetBundleObject == null) return default;
 
                 return GetBundleObject.BundleType;
             }
@@ -184,13 +183,13 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         {
             if (GetBundleObject == null) return;
 
-            PlayerPrefs.SetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.CurrentAssetBundleType), (int)GetBundleType);
-            PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.CurrentAssetBundleConfig), JsonConvert.SerializeObject(GetBundleObject.GetAssetBundleDTO()));
+            PlayerPrefs.SetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BUNDLE_TYPE_KEY), (int)GetBundleType);
+            PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BUNDLE_DTO_KEY), JsonConvert.SerializeObject(GetBundleObject.GetAssetBundleDTO()));
 
-            if(GetBundleType == BundleObjectType.WORLD)
+            if(GetBundleType == BundleObjectType.DORRANIX_WORLD)
             {
                 var p = (GetBundleObject as WorldConfig).World360PreviewPos;
-                PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.WorldPreviewPos), p.x + "|" + p.y + "|" + p.z);
+                PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.WORLD_PREVIEW_CAM_POS), p.x + "|" + p.y + "|" + p.z);
             }
         }
         public override void InitStyles()
@@ -359,7 +358,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             }
             else
             {
-                if(GetBundleType == BundleObjectType.WORLD)
+                if(GetBundleType == BundleObjectType.DORRANIX_WORLD)
                 {
                     GUIHelper.CenterLabel("The Bundle will be verified, after you will build it.", _pleaseWaitLabelStyle, 50, -100, 50, 0);
                 }
@@ -375,7 +374,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
                     EditorGUILayout.BeginHorizontal(GUILayout.ExpandWidth(true), GUILayout.Height(25));
 
-                    ValidationMessageType type = ValidationMessageType.Error;
+                    ValidationMessageType type = ValidationMessageType.ERROR;
                     //Start Error
                     GUILayout.Space(10);
                     EditorGUILayout.BeginHorizontal();
@@ -403,7 +402,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     GUILayout.Space(5);
 
                     //Start Warning
-                    type = ValidationMessageType.Warning;
+                    type = ValidationMessageType.EXCEPTION;
                     EditorGUILayout.BeginHorizontal();
                     EditorGUILayout.BeginVertical(GUILayout.Width(10), GUILayout.Height(20));
                     GUILayout.FlexibleSpace();
@@ -429,7 +428,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     //End Warning
 
                     //Start Accepted
-                    type = ValidationMessageType.Accepted;
+                    type = ValidationMessageType.INFO;
                     EditorGUILayout.BeginHorizontal();
                     EditorGUILayout.BeginVertical(GUILayout.Width(10), GUILayout.Height(20));
                     GUILayout.FlexibleSpace();
@@ -550,7 +549,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             GUILayout.FlexibleSpace();
 
-            if (GetBundleType != BundleObjectType.WORLD)
+            if (GetBundleType != BundleObjectType.DORRANIX_WORLD)
             {
                 EditorGUILayout.LabelField("Model general info:", _infoLabelStyle);
 
@@ -582,7 +581,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     EditorGUILayout.EndHorizontal();
                 EditorGUILayout.EndHorizontal();
 
-                if ( GetBundleType == BundleObjectType.FURNISHING)
+                if ( GetBundleType == BundleObjectType.BUILDING_ITEM)
                 {
                     EditorGUILayout.BeginHorizontal();
                     EditorGUILayout.BeginHorizontal(GUILayout.Width(250));
@@ -636,7 +635,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 return;
             }
 
-            if (GetBundleType == BundleObjectType.WORLD)
+            if (GetBundleType == BundleObjectType.DORRANIX_WORLD)
             {
                 string wallet = DataController.GetWallet;
                 if (string.IsNullOrEmpty(wallet))
@@ -691,9 +690,9 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             AssetBundleBuild[] assetBundleBuildMap = new AssetBundleBuild[0];
             switch (GetBundleType)
             {
-                case BundleObjectType.FURNISHING:
-                case BundleObjectType.FLOORING:
-                case BundleObjectType.WALLPAPER:
+                case BundleObjectType.AVATAR:
+                case BundleObjectType.BUILDING_ITEM:
+                case BundleObjectType.INVENTORY_OBJECT:
 
                     string prefabPath = BuildAndUploadHelper.PathToPrefab +_selectedObject.name + ".prefab";
                     if (PrefabUtility.IsAnyPrefabInstanceRoot(_selectedObject) &&
@@ -710,7 +709,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     assetBundleBuildMap[0].assetNames = assetDepPath.ToArray();
 
                     break;
-                case BundleObjectType.WORLD:
+                case BundleObjectType.DORRANIX_WORLD:
 
                     Scene currentScene = SceneManager.GetActiveScene();
 
@@ -776,7 +775,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             }
 
             var _aes = new AESHelper();
-            var _encryptor = new AESCryptoTransform(DataController.GetUserID + PlayerPrefs.GetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.CurrentAssetBundleType)));
+            var _encryptor = new AESCryptoTransform(DataController.GetUserID + PlayerPrefs.GetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BUNDLE_TYPE_KEY)));
 
             WindowGenerator.SetPlaymodeByUploadWindowState(true);
             _aes.EncryptFile(BuildAndUploadHelper.PathToBundle, BuildAndUploadHelper.PathToBundleZip, _encryptor, (pathToSavedBundleFile) =>
@@ -784,7 +783,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 UnityMainThreadDispatcher.Instance?.Enqueue(() =>
                 {
                     Debug.Log("File saved successfully at path [" + pathToSavedBundleFile + "]!!!");
-                    PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BundleCurrentHash), MD5Helper.GetFileHash(pathToSavedBundleFile));
+                    PlayerPrefs.SetString(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.ASSET_BUNDLE_MD5_HASH), MD5Helper.GetFileHash(pathToSavedBundleFile));
 
                     BuildAndUploadHelper.PrepareDirectory(false);
 

@@ -10,7 +10,7 @@ namespace RaldaVio.SDK.DTO.BundleObject.Additional
         public string UnityVersion;
 
         public BundleObjectAddtionalDataBase() {
-            VersionSDK = Controllers.DataController.CURRENT_VERSION_SDK;
+            VersionSDK = EditorSDK.Controllers.DataController.CURRENT_VERSION_SDK;
             this.UnityVersion = Application.unityVersion;
         }
 

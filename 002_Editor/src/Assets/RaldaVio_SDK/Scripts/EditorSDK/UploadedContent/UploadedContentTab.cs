@@ -75,19 +75,19 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             {
                 switch (_tabType)
                 {
-                    case BundleObjectType.avatar:
+                    case BundleObjectType.AVATAR:
                         {
                             return "Avatars";
                         }
-                    case BundleObjectType.building_item:
+                    case BundleObjectType.BUILDING_ITEM:
                         {
                             return "Building Items";
                         }
-                    case BundleObjectType.inventory_object:
+                    case BundleObjectType.INVENTORY_OBJECT:
                         {
                             return "Inventory Objects";
                         }
-                    case BundleObjectType.world:
+                    case BundleObjectType.DORRANIX_WORLD:
                         {
                             return "Dorranix Worlds";
                         }
@@ -335,7 +335,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
             _isContentLoading = true;
 
-            string url = "https://content.example/avatars/api/Bundle/GetBundleInfoListByContentType?type=" + _tabType.ToString().ToUpper();
+            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + _tabType.ToString().ToUpper();
             NetworkManager.CreateGetRequest(url, LoadTabContentSuccess, LoadTabContentError);
         }
 
@@ -378,7 +378,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             if (foundItem != null)
                 _content?.Remove(foundItem);
 
-            string url = "https://content.example/avatars/api/Bundle?id=" + id.ToString();
+            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.REMOVE_BUNDLE + id.ToString();
             NetworkManager.CreateDeleteRequest(url, OnDeleteItemSuccess, OnDeleteItemError);
         }
 

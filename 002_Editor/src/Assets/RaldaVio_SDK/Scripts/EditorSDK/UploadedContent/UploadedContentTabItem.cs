@@ -169,7 +169,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
         private void LoadPreview(int id)
         {
-            string previewUrl = String.Format("https://content.example/assetBundles/{0}.png", id);
+            string previewUrl = String.Format(URLContainer.BUNDLES_PREVIEW_LINK, id);
             NetworkManager.CreateGetRequest(previewUrl, LoadPreviewSuccess, LoadPreviewError);
         }
 

@@ -6,6 +6,14 @@ using UnityEngine;
 
 public class ModelImportPostprocessor : AssetPostprocessor
 {
+    public static bool IsCorrectPlayerSettings =>
+        PlayerSettings.GetApiCompatibilityLevel(BuildTargetGroup.Standalone) == ApiCompatibilityLevel.NET_4_6;
+
+    public static void ModifyPlayerSettings()
+    {
+        PlayerSettings.SetApiCompatibilityLevel(BuildTargetGroup.Standalone, ApiCompatibilityLevel.NET_4_6);
+    }
+
     private void OnPreprocessAsset()
     {
         try

@@ -61,7 +61,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
             switch (_interactionConfig.DoorOpeningType)
             {
-                case DoorOpeningType.OPENING_2D:
+                case DoorOpeningType.ROTATION:
 
                     if(_interactionConfig.DoorTransform != null)
                     {

@@ -1,4 +1,3 @@
-using RaldaVio.SDK.AnimationSystem;
 using RaldaVio.SDK.BundleObject;
 using RaldaVio.SDK.CustomElement;
 using RaldaVio.SDK.DTO;
@@ -43,9 +42,9 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             _lipTrackingVisualiseValue = new CustomSliderField();
             _lipTrackingAngleValue = new CustomSliderField();
 
-            _target.BundleType = BundleObjectType.HumanoidAvatar;
+            _target.BundleType = BundleObjectType.AVATAR;
 
-            if (_target.Gender == AvatarGenderType.None) _target.Gender = AvatarGenderType.Child;
+            if (_target.Gender == 0) _target.Gender = AvatarGenderType.OTHER;
 
             _target.RenderingPath = (int)PlayerSettings.stereoRenderingPath;
 
@@ -165,7 +164,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                 GUILayout.Space(5);
                 switch (_target.LipSync.Type)
                 {
-                    case LipTrackingType.BlendShape:
+                    case LipTrackingType.MORPH:
                         SkinnedMeshRenderer mesh = _target.LipSync.MorphMesh;
                         mesh = (SkinnedMeshRenderer)EditorGUILayout.ObjectField("Morph Mesh", mesh, typeof(SkinnedMeshRenderer), true);
                         if (mesh != _target.LipSync.MorphMesh) _target.LipSync.ResetLipSyncProcess();
@@ -192,7 +191,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                             EditorGUILayout.EndHorizontal();
                         }
                         break;
-                    case LipTrackingType.Transform:
+                    case LipTrackingType.JAW_BONE:
                         EditorGUILayout.BeginHorizontal();
                         Transform bone = (Transform)EditorGUILayout.ObjectField("Jaw Bone", _target.LipSync.JawBone, typeof(Transform), true);
                         Transform jaw = GetBoneByType(HumanBodyBones.Jaw);
@@ -243,11 +242,11 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (_target.LipSync == null) return;
             switch (_target.LipSync.Type)
             {
-                case LipTrackingType.Transform:
+                case LipTrackingType.JAW_BONE:
                     if (_target.LipSync.JawBone == null) return;
                     UpdateParent(ref _target.LipSync.JawBone);
                     break;
-                case LipTrackingType.BlendShape:
+                case LipTrackingType.MORPH:
                     if (_target.LipSync.MorphMesh == null) return;
                     UpdateParent(ref _target.LipSync.MorphMesh);
                     break;
@@ -361,17 +360,17 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
         {
             switch (attributeType)
             {
-                case AvatarAttributeType.Animation:
+                case AvatarAttributeType.CUSTOM_ANIMATION:
                     return _target.CustomAnimation.IsHaveAnimationClips;
-                case AvatarAttributeType.DynamicBone:
+                case AvatarAttributeType.DYNAMIC_BONES:
                     return IsHaveDynammmicBonesComponents();
-                case AvatarAttributeType.LipSync:
+                case AvatarAttributeType.LIP_TRACKING:
                     return _target.LipSync.IsEnable;
-                case AvatarAttributeType.FingerMovements:
+                case AvatarAttributeType.FINGER_TRACKING:
                     return IsHaveFingerBones();
-                case AvatarAttributeType.CustomShaders:
+                case AvatarAttributeType.CUSTOM_SHADERS:
                     return IsHaveCustomShaders();
-                case AvatarAttributeType.LightSource:
+                case AvatarAttributeType.LIGHT_SOURCE:
                     return IsHaveLightSource();
             }
             return false;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using RaldaVio.SDK.BundleObject;
-using RaldaVio.SDK.Controllers;
+using RaldaVio.SDK.EditorSDK.Controllers;
 using RaldaVio.SDK.DTO;
 using RaldaVio.SDK.DTO.BundleObject.Additional;
 using RaldaVio.SDK.DTO.OpenSea;
@@ -131,7 +131,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
         private void GetWorldsInfo()
         {
-            string openSeaWorldURLRequest = $"https://api.opensea.io/api/v1/assets?owner={DataController.GetWallet}&asset_contract_address=0xf980759616a795b2d692a5c0a0f1bad651984bc1&order_direction=desc&offset=0&limit=50";
+            string openSeaWorldURLRequest = $"{URLContainer.OPEN_SEA_API}/assets?owner={DataController.GetWallet}&asset_contract_address=0xf980759616a795b2d692a5c0a0f1bad651984bc1&order_direction=desc&offset=0&limit=50";
 
             NetworkManager.CreateGetRequest(openSeaWorldURLRequest, GetWorldsInfoSuccess, GetWorldsInfoError, "X-API-KEY", "YOUR_OPENSEA_API_KEY");
         }
@@ -347,7 +347,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
         private void GetSolanaWorldsInfo()
         {
-            string solWorldURLRequest = $"https://api.uploader.example/avatars/api/Solana/getSolanaWorldsTypeByUser";
+            string solWorldURLRequest = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_SOLANA_WORLDS;
 
             NetworkManager.CreateGetRequest(solWorldURLRequest, GetSolanaWorldsInfoSuccess, GetSolanaWorldsInfoError, null, null);
         }

@@ -1,0 +1,16 @@
+using UnityEditor;
+
+namespace RaldaVio.SDK.CustomElement
+{
+    public class CustomSliderField
+    {
+        #region Public Methods
+
+        public void DrawSlaiderField(ref float value, string label, float min, float max)
+        {
+            value = EditorGUILayout.Slider(label, value, min, max);
+        }
+
+        #endregion
+    }
+}
