@@ -3,6 +3,7 @@
 // printing the screens of the open windows after each.
 //   dotnet run --project example -- <Unity project folder> < actions.txt
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using RaldaVio.Server;
 using UnityEditor.StandIn;
@@ -31,6 +32,7 @@ namespace RaldaVio.Example
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Run(string projectFolder)
         {
+            InstallEditorResources(projectFolder);
             EditorHost.Start(projectFolder, typeof(RaldaVio.SDK.URLContainer).Assembly);
             Console.Write(EditorHost.Do("show"));
             string line;
@@ -41,6 +43,19 @@ namespace RaldaVio.Example
                     return;
             }
             EditorHost.Quit();
+        }
+
+        // As importing the SDK's package does: its "Editor Default Resources" (placeholder art) go into the project's Assets.
+        private static void InstallEditorResources(string projectFolder)
+        {
+            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Editor Default Resources");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(projectFolder, "Assets", "Editor Default Resources", file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                if (!File.Exists(target))
+                    File.Copy(file, target);
+            }
         }
     }
 }

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using RaldaVio.SDK.DTO;
-using RaldaVio.SDK.EditorSDK;
 using RaldaVio.SDK.EditorSDK.Controllers;
 using RaldaVio.SDK.EditorSDK.Windows;
-using UnityEditor;
-using UnityEngine;
+using UnityEditor.StandIn;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -19,6 +18,9 @@ namespace RaldaVio.SDK.Tests
 
         public LoginTests(BackendFixture backend)
         {
+            if (EditorHost.ProjectFolder == null)
+                EditorHost.Start(Path.Combine(Path.GetTempPath(), "raldavio-login-" + Guid.NewGuid().ToString("N")), typeof(LoginController).Assembly);
+            CloseSDKWindows();
             DataController.ClearRegistryKey();
             Engine.LogWritten += OnLog;
         }
@@ -26,9 +28,14 @@ namespace RaldaVio.SDK.Tests
         public void Dispose()
         {
             Engine.LogWritten -= OnLog;
-            foreach (var window in Engine.AllObjects.OfType<EditorWindow>().ToList())
-                window.Close();
+            CloseSDKWindows();
             DataController.ClearRegistryKey();
+        }
+
+        private static void CloseSDKWindows()
+        {
+            foreach (var window in Engine.AllObjects.OfType<Window>().ToList())
+                window.Close();
         }
 
         private void OnLog(string line)
@@ -41,28 +48,53 @@ namespace RaldaVio.SDK.Tests
             lock (_log) return _log.Any(l => l.Contains(text));
         }
 
-        private static UserInfoDTO LogIn(string login, string password)
+        private static void LogIn(string login, string password)
         {
             UserInfoDTO user = null;
             NetworkTests.Pump(() => user != null && DataController.User != null,
                 () => LoginController.Login(new LoginDTO { Login = login, Password = password }, u => user = u));
-            return user;
         }
 
         [Fact]
-        public void Login_StoresTheUserWithTheTokensClaims()
+        public void SplashScreen_LogsTheUserInAndOut()
         {
-            var user = LogIn("creator", "creator-pass");
+            EditorHost.Do("menu RaldaVio SDK/Login");
+            EditorHost.Do("type UserName creator");
+            EditorHost.Do("type 3 creator-pass");
+            EditorHost.Do("toggle 4");
+            EditorHost.Do("click Login");
+            NetworkTests.Pump(() => LoginController.IsLoggedIn);
 
-            Assert.Equal("Creator", user.NickName);
-            Assert.True(LoginController.IsLoggedIn);
-            Assert.Equal("Creator", DataController.User.NickName);
+            Assert.Contains("You are logged in as Creator user.", EditorHost.Do("show"));
+            Assert.True(DataController.RememberMe);
             Assert.Equal("1001", DataController.GetUserID);
             Assert.Equal("0x8c3f1b2a4d5e6f708192a3b4c5d6e7f8091a2b3c", DataController.GetWallet);
 
-            LoginController.LogOut();
+            Assert.Contains("Sign in or", EditorHost.Do("click Log Out"));
             Assert.False(LoginController.IsLoggedIn);
-            Assert.Null(DataController.User);
+        }
+
+        [Fact]
+        public void SplashScreen_RefusesAnEmptyUserName()
+        {
+            EditorHost.Do("menu RaldaVio SDK/Login");
+            EditorHost.Do("type UserName \"\"");
+            EditorHost.Do("click Login");
+
+            Assert.True(Logged("Login error : UserName or Passowrd is null!"));
+        }
+
+        [Fact]
+        public void SplashScreen_OpensTheSDKsAddresses()
+        {
+            EditorHost.Do("menu RaldaVio SDK/Login");
+            EditorHost.Do("click SDK Documents");
+            EditorHost.Do("click Dorranix Website");
+            EditorHost.Do("click create a New Account");
+
+            Assert.True(Logged("OpenURL: https://www.vrportal.example/files/AvatarsSDKv2.0.pdf"));
+            Assert.True(Logged("OpenURL: https://www.vrportal.example/"));
+            Assert.True(Logged("OpenURL: https://www.vrportal.example/register"));
         }
 
         [Fact]
@@ -83,7 +115,7 @@ namespace RaldaVio.SDK.Tests
 
             Assert.False(LoginController.IsLoggedIn);
             Assert.Null(DataController.User);
-            Assert.Contains(Engine.AllObjects, o => o is ReloginInfoWindow);
+            Assert.Contains("For security measures, please relogin again before uploading", EditorHost.Do("show"));
         }
 
         [Fact]
@@ -91,20 +123,12 @@ namespace RaldaVio.SDK.Tests
         {
             LogIn("creator", "creator-pass");
             DataController.RememberMe = true;
-            RaiseQuitting();
+            EditorHost.Quit();
             Assert.True(LoginController.IsLoggedIn);
 
             DataController.RememberMe = false;
-            RaiseQuitting();
+            EditorHost.Quit();
             Assert.False(LoginController.IsLoggedIn);
-        }
-
-        private static void RaiseQuitting()
-        {
-            // The editor raises quitting when it closes; WindowGenerator ([InitializeOnLoad]) handles it.
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(WindowGenerator).TypeHandle);
-            typeof(EditorApplication).GetMethod("RaiseQuitting", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(null, null);
         }
 
         [Fact]
@@ -112,18 +136,15 @@ namespace RaldaVio.SDK.Tests
         {
             LogIn("creator", "creator-pass");
 
-            Menu.GetLoginWindow();
-            Menu.GetBuildWindow();
-            Menu.GetManageUploadedContent();
-            Menu.GetCheckUpdate();
-            Menu.GetAboutSDK();
+            foreach (var item in new[] { "Login", "Build & Upload", "Manage Uploaded Content", "SDK Update", "About SDK" })
+                EditorHost.Do("menu RaldaVio SDK/" + item);
 
-            var open = Engine.AllObjects.OfType<Window>().Select(w => w.GetType()).ToList();
-            Assert.Contains(typeof(SplashScreenWindow), open);
-            Assert.Contains(typeof(BuildAndUploadWindow), open);
-            Assert.Contains(typeof(UploadContentWindow), open);
-            Assert.Contains(typeof(CheckUpdateSDKWindow), open);
-            Assert.Contains(typeof(AboutSDKWindow), open);
+            var screen = EditorHost.Do("show");
+            Assert.Contains("=== RaldaVio SDK ===", screen);
+            Assert.Contains("=== Build & Upload ===", screen);
+            Assert.Contains("=== Manage Uploaded Content ===", screen);
+            Assert.Contains("=== SDK Update ===", screen);
+            Assert.Contains("=== About SDK ===", screen);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace RaldaVio.SDK.Tests
         public void UploadsListsFetchesThePreviewAndDeletes()
         {
             int id = (int)Upload("Lamp")["id"];
-            Assert.Contains(ListBuildingItems(), b => (int)b["id"] == id && (string)b["name"] == "Lamp" && (string)b["userId"] == DataController.GetUserID);
+            Assert.Contains(ListBuildingItems(), b => (int)b["id"] == id && (string)b["name"] == "Lamp" && (string)b["userId"] == "1001");
 
             byte[] preview = null;
             Pump(() => preview != null, () => NetworkManager.CreateGetRequest(string.Format(URLContainer.BUNDLES_PREVIEW_LINK, id), b => preview = b, e => preview = new byte[0]));
@@ -128,8 +128,9 @@ namespace RaldaVio.SDK.Tests
         public void CallsTheErrorCallbackOnUnauthorizedOrRefused()
         {
             string err = null;
+            _backend.LogIn("expired", "expired-pass");
             Pump(() => err != null, () => NetworkManager.CreateGetRequest(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_SOLANA_WORLDS,
-                s => err = "ok", e => err = e, "X-Other", "no token"));
+                s => err = "ok", e => err = e));
             Assert.StartsWith("Unauthorized", err);
 
             err = null;
@@ -137,7 +138,7 @@ namespace RaldaVio.SDK.Tests
             refused.Start();
             int port = ((System.Net.IPEndPoint)refused.LocalEndpoint).Port;
             refused.Stop();
-            Pump(() => err != null, () => NetworkManager.CreateGetRequest($"http://127.0.0.1:{port}/avatars/api/Rules", s => err = "ok", e => err = e ?? ""));
+            Pump(() => err != null, () => NetworkManager.CreateDeleteRequest($"http://127.0.0.1:{port}/avatars/api/Bundle?id=1", s => err = "ok", e => err = e ?? ""));
             Assert.NotEqual("ok", err);
         }
 

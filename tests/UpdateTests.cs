@@ -1,7 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using RaldaVio.SDK.BundleObject;
 using RaldaVio.SDK.EditorSDK.Controllers;
+using RaldaVio.SDK.EditorSDK.Windows;
 using RaldaVio.Server;
+using UnityEditor;
+using UnityEditor.StandIn;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -14,9 +21,11 @@ namespace RaldaVio.SDK.Tests
         private readonly string _savedVersion;
         private readonly string _savedDataPath;
         private readonly string _project;
+        private readonly BackendFixture _backend;
 
         public UpdateTests(BackendFixture backend)
         {
+            _backend = backend;
             _server = backend.Server;
             _savedVersion = _server.CurrentVersion;
             _savedDataPath = Engine.dataPath;
@@ -65,6 +74,45 @@ namespace RaldaVio.SDK.Tests
 
             controller.UpdateSDK();
             Assert.Equal("0.6.0", File.ReadAllText(Path.Combine(_project, "Assets", "RaldaVio_SDK", "version.txt")));
+        }
+
+        [Fact]
+        public void Build_WithAnOlderSDK_AsksForTheUpdate()
+        {
+            if (EditorHost.ProjectFolder == null)
+                EditorHost.Start(_project, typeof(UpdateSDKController).Assembly);
+            Engine.dataPath = Path.Combine(_project, "Assets");
+            _backend.LogIn("creator", "creator-pass");
+            var log = new List<string>();
+            Action<string> onLog = line => { lock (log) log.Add(line); };
+            Engine.LogWritten += onLog;
+            var pivot = new GameObject("ModelPivot [DROP YOUR MODEL HERE]") { layer = LayerMask.NameToLayer("Ignore Raycast") };
+            var model = new GameObject("Chair");
+            model.transform.SetParent(pivot.transform);
+            model.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, triangles = new[] { 0, 1, 2 } };
+            model.AddComponent<MeshRenderer>().sharedMaterial = new Material("Unlit/Texture");
+            model.AddComponent<BoxCollider>();
+            model.AddComponent<BuildingItemConfig>();
+            PlayerSettings.SetApiCompatibilityLevel(BuildTargetGroup.Standalone, ApiCompatibilityLevel.NET_4_6);
+            try
+            {
+                EditorHost.Do("select ModelPivot [DROP YOUR MODEL HERE]/Chair");
+                EditorHost.Do("menu RaldaVio SDK/Build & Upload");
+                EditorHost.Do("wait 1");
+                _server.CurrentVersion = "0.6.0";
+                EditorHost.Do("click Build");
+                NetworkTests.Pump(() => { lock (log) return log.Any(l => l.Contains("Please update SDK first!!")); });
+
+                Assert.Contains("=== SDK Update ===", EditorHost.Do("wait 0.5"));
+            }
+            finally
+            {
+                Engine.LogWritten -= onLog;
+                foreach (var window in Engine.AllObjects.OfType<Window>().ToList())
+                    window.Close();
+                Selection.activeGameObject = null;
+                UnityEngine.Object.DestroyImmediate(pivot);
+            }
         }
 
         [Theory]

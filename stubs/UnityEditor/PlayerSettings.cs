@@ -1,6 +1,10 @@
 // Stand-in for Unity's UnityEditor.PlayerSettings and the build enums (the Unity Editor is not available here).
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace UnityEditor
 {
@@ -58,20 +62,68 @@ namespace UnityEditor
         UserAction = 1
     }
 
+    // Unity keeps these in ProjectSettings/ProjectSettings.asset; the stand-in in ProjectSettings/StandInPlayerSettings.json.
     public sealed class PlayerSettings : Object
     {
-        private static readonly Dictionary<BuildTargetGroup, ApiCompatibilityLevel> s_ApiLevels = new Dictionary<BuildTargetGroup, ApiCompatibilityLevel>();
+        private static string s_LoadedFor;
+        private static Dictionary<BuildTargetGroup, ApiCompatibilityLevel> s_ApiLevels = new Dictionary<BuildTargetGroup, ApiCompatibilityLevel>();
+        private static StereoRenderingPath s_StereoRenderingPath = StereoRenderingPath.MultiPass;
 
-        public static StereoRenderingPath stereoRenderingPath { get; set; } = StereoRenderingPath.MultiPass;
+        private sealed class Saved
+        {
+            public Dictionary<BuildTargetGroup, ApiCompatibilityLevel> ApiCompatibilityLevels = new Dictionary<BuildTargetGroup, ApiCompatibilityLevel>();
+            public StereoRenderingPath StereoRenderingPath = StereoRenderingPath.MultiPass;
+        }
+
+        private static string FilePath
+        {
+            get { return Path.Combine(Path.GetDirectoryName(Engine.dataPath.TrimEnd('/', '\\')), "ProjectSettings", "StandInPlayerSettings.json"); }
+        }
+
+        private static void Load()
+        {
+            string file = FilePath;
+            if (s_LoadedFor == file)
+                return;
+            s_LoadedFor = file;
+            Saved saved = File.Exists(file) ? JsonConvert.DeserializeObject<Saved>(File.ReadAllText(file)) ?? new Saved() : new Saved();
+            s_ApiLevels = saved.ApiCompatibilityLevels ?? new Dictionary<BuildTargetGroup, ApiCompatibilityLevel>();
+            s_StereoRenderingPath = saved.StereoRenderingPath;
+        }
+
+        private static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            var saved = new Saved { ApiCompatibilityLevels = s_ApiLevels, StereoRenderingPath = s_StereoRenderingPath };
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(saved, Formatting.Indented, new StringEnumConverter()));
+        }
+
+        public static StereoRenderingPath stereoRenderingPath
+        {
+            get
+            {
+                Load();
+                return s_StereoRenderingPath;
+            }
+            set
+            {
+                Load();
+                s_StereoRenderingPath = value;
+                Save();
+            }
+        }
 
         public static ApiCompatibilityLevel GetApiCompatibilityLevel(BuildTargetGroup buildTargetGroup)
         {
+            Load();
             return s_ApiLevels.TryGetValue(buildTargetGroup, out ApiCompatibilityLevel level) ? level : ApiCompatibilityLevel.NET_Standard_2_0;
         }
 
         public static void SetApiCompatibilityLevel(BuildTargetGroup buildTargetGroup, ApiCompatibilityLevel value)
         {
+            Load();
             s_ApiLevels[buildTargetGroup] = value;
+            Save();
         }
     }
 }

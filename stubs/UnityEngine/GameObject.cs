@@ -102,6 +102,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null)
                         AddComponent(t);
             var component = (Component)Activator.CreateInstance(componentType, true);
+            FillSerializedFields(component, 0);
             component.m_GameObject = this;
             m_Components.Add(component);
             // As Unity's MeshCollider.Reset does: take the mesh of the object's MeshFilter.
@@ -109,6 +110,27 @@ namespace UnityEngine
                 mc.sharedMesh = GetComponent<MeshFilter>()?.sharedMesh;
             Engine.RaiseComponentAdded(component);
             return component;
+        }
+
+        // As Unity's serializer does: a serialized field of a [Serializable] class or a list is never null.
+        private static void FillSerializedFields(object owner, int depth)
+        {
+            if (depth > 7)
+                return;
+            foreach (var f in owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(owner) != null || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly
+                    || !t.IsClass || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null)
+                    continue;
+                bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+                if (!isList && !t.IsDefined(typeof(SerializableAttribute), false))
+                    continue;
+                object value = Activator.CreateInstance(t);
+                f.SetValue(owner, value);
+                if (!isList)
+                    FillSerializedFields(value, depth + 1);
+            }
         }
 
         public T AddComponent<T>() where T : Component

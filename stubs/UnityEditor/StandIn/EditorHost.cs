@@ -27,11 +27,11 @@ namespace UnityEditor.StandIn
         private static readonly Dictionary<string, MethodInfo> s_MenuChecks = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
         private static readonly List<KeyValuePair<CustomEditor, Type>> s_EditorTypes = new List<KeyValuePair<CustomEditor, Type>>();
         private static readonly Queue<string> s_Answers = new Queue<string>();
-        private static readonly Dictionary<EditorWindow, List<GuiLine>> s_Screens = new Dictionary<EditorWindow, List<GuiLine>>();
+        private static readonly Dictionary<EditorWindow, List<GuiLine>> s_Screens = new Dictionary<EditorWindow, List<GuiLine>>(new SameObject<EditorWindow>());
         private static readonly List<Editor> s_Editors = new List<Editor>();
         private static readonly HashSet<string> s_InspectorErrors = new HashSet<string>();
-        private static readonly HashSet<MonoBehaviour> s_Awoken = new HashSet<MonoBehaviour>();
-        private static readonly HashSet<MonoBehaviour> s_Started = new HashSet<MonoBehaviour>();
+        private static readonly HashSet<MonoBehaviour> s_Awoken = new HashSet<MonoBehaviour>(new SameObject<MonoBehaviour>());
+        private static readonly HashSet<MonoBehaviour> s_Started = new HashSet<MonoBehaviour>(new SameObject<MonoBehaviour>());
         private static readonly Stopwatch s_Clock = new Stopwatch();
         private static List<Type> s_AllTypes;
         private static GameObject s_Inspected;
@@ -44,6 +44,7 @@ namespace UnityEditor.StandIn
         private static string[] s_DraggedPaths;
         private static int s_DragAge;
         private static bool s_Started_;
+        private static Vector2? s_HoverPoint;
 
         /// <summary>True while a scene description is being loaded (no Awake for its components until it is whole).</summary>
         internal static bool s_Loading;
@@ -319,8 +320,15 @@ namespace UnityEditor.StandIn
         private static void DrawAll()
         {
             foreach (EditorWindow window in EditorWindow.s_Open.ToList())
-                if (window != null && EditorWindow.s_Open.Contains(window))
+            {
+                if (window == null || !EditorWindow.s_Open.Contains(window))
+                    continue;
+                // Dragging over a window repaints it as the mouse comes in: one repaint to enter, one to show.
+                if (window == EditorWindow.s_Focused && DragAndDrop.paths != null && DragAndDrop.paths.Length > 0)
                     DrawWindow(window, null);
+                if (EditorWindow.s_Open.Contains(window))
+                    DrawWindow(window, null);
+            }
             foreach (EditorWindow gone in s_Screens.Keys.Where(w => w == null || !EditorWindow.s_Open.Contains(w)).ToList())
                 s_Screens.Remove(gone);
             DrawInspector(null);
@@ -336,7 +344,16 @@ namespace UnityEditor.StandIn
         private static void DrawWindow(EditorWindow window, GuiAction action)
         {
             MethodInfo onGui = FindMessage(window.GetType(), "OnGUI");
-            List<GuiLine> lines = Gui.Draw(Title(window), window.position.width, () => onGui?.Invoke(window, null), action);
+            // While files are dragged, the mouse is over the focused window (the one they are dragged onto).
+            bool hover = window == EditorWindow.s_Focused && DragAndDrop.paths != null && DragAndDrop.paths.Length > 0;
+            float width = window.position.width;
+            List<GuiLine> lines = Gui.Draw(Title(window), width, () =>
+            {
+                if (hover && Event.current != null && Event.current.mousePosition.x < 0
+                    && (Event.current.type == EventType.Layout || Event.current.type == EventType.Repaint))
+                    Event.current.mousePosition = s_HoverPoint ?? new Vector2(width / 2f, 1f);
+                onGui?.Invoke(window, null);
+            }, action);
             if (window != null && EditorWindow.s_Open.Contains(window))
                 s_Screens[window] = lines;
         }
@@ -613,6 +630,14 @@ namespace UnityEditor.StandIn
             if (place != null)
             {
                 place.Focus();
+                GuiLine line = Gui.FindTarget(places[found].Value, target, wantsInput);
+                if (verb == "drop" && line != null && EditorWindow.s_Open.Contains(place))
+                {
+                    // The mouse moves onto the drop target before the files are let go.
+                    s_HoverPoint = new Vector2(line.Rect.x + line.Rect.width / 2f, line.Rect.y + line.Rect.height / 2f);
+                    DrawWindow(place, null);
+                    s_HoverPoint = null;
+                }
                 if (place != null && EditorWindow.s_Open.Contains(place))
                     DrawWindow(place, action);
             }
@@ -723,5 +748,19 @@ namespace UnityEditor.StandIn
         }
 
         #endregion
+    }
+
+    /// <summary>Identity comparison (UnityEngine.Object's == treats all destroyed objects as equal).</summary>
+    internal sealed class SameObject<T> : IEqualityComparer<T> where T : class
+    {
+        public bool Equals(T x, T y)
+        {
+            return ReferenceEquals(x, y);
+        }
+
+        public int GetHashCode(T obj)
+        {
+            return RuntimeHelpers.GetHashCode(obj);
+        }
     }
 }

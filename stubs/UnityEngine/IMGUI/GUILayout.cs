@@ -18,7 +18,7 @@ namespace UnityEngine
             Gui.Label(text, style);
         }
 
-        // Prints "[image WxH]".
+        // Prints "[image <name>]" ("[image WxH]" for a texture without a name).
         public static void Label(Texture image, params GUILayoutOption[] options)
         {
             Gui.Row(Gui.ImageText(image), "image");

@@ -424,7 +424,7 @@ namespace UnityEngine.StandIn
 
         public static string ImageText(Texture image)
         {
-            return image == null ? string.Empty : "[image " + image.width + "x" + image.height + "]";
+            return image == null ? string.Empty : "[image " + (string.IsNullOrEmpty(image.name) ? image.width + "x" + image.height : image.name) + "]";
         }
 
         public static string FormatFloat(float value)

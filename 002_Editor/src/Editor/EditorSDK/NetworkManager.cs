@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using RaldaVio.SDK.EditorSDK;
 using RaldaVio.SDK.EditorSDK.Controllers;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -26,8 +27,29 @@ namespace RaldaVio.SDK.Managers
             CheckConnection(() =>
             {
                 var requestUrl = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.REMOVE_BUNDLE + bundleID;
+                
+                var www = UnityWebRequest.Delete(requestUrl);
+                www.SetRequestHeader("Authorization", DataController.GetToken);
+                www.downloadHandler = new DownloadHandlerBuffer();
+            
+                var asyncOperation = www.SendWebRequest();
+                asyncOperation.completed += _ =>
+                {
+                    if (www.isNetworkError || www.isHttpError)
+                    {
+                        if (!string.IsNullOrEmpty(www.downloadHandler.text))
+                        {
+                            error?.Invoke(www.downloadHandler.text);
+                        }
+                    }
+                    else
+                    {
+                        success?.Invoke();
+                    }
 
-                CreateDeleteRequest(requestUrl, _ => success?.Invoke(), error);
+                    www.Dispose();
+                    www = null;
+                };
             });
         }
 
@@ -37,7 +59,28 @@ namespace RaldaVio.SDK.Managers
             {
                 var requestUrl = URLContainer.BASE_IMPORT_ADDRESS + "api/Bundle/preview/" + avatarID;
                 
-                CreateGetRequest(requestUrl, previewResponse, error);
+                var www = UnityWebRequest.Get(requestUrl);
+                www.SetRequestHeader("Authorization", DataController.GetToken);
+                www.timeout = 30;
+            
+                var asyncOperation = www.SendWebRequest();
+                asyncOperation.completed +=  _ =>
+                {
+                    if (www.isNetworkError || www.isHttpError)
+                    {
+                        if (!string.IsNullOrEmpty(www.downloadHandler.text))
+                        {
+                            error?.Invoke(www.downloadHandler.text);
+                        }
+                    }
+                    else
+                    {
+                        previewResponse?.Invoke(www.downloadHandler.data);
+                    }
+
+                    www.Dispose();
+                    www = null;
+                };
             });
         }
         
@@ -51,40 +94,60 @@ namespace RaldaVio.SDK.Managers
             });            
         }
 
-        /// <summary>GET; the answer as text. With a header (e.g. OpenSea's API key) that header is sent instead of the user's token.</summary>
         public static void CreateGetRequest(string requestUrl, Action<string> success, Action<string> error, string headerName = null, string headerValue = null)
         {
             var www = UnityWebRequest.Get(requestUrl);
-            if (string.IsNullOrEmpty(headerName)) SetToken(www);
-            else www.SetRequestHeader(headerName, headerValue);
-            Send(www, () => success?.Invoke(www.downloadHandler.text), error);
-        }
+            www.SetRequestHeader("Authorization", DataController.GetToken);
+            if (!string.IsNullOrEmpty(headerName)) www.SetRequestHeader(headerName, headerValue);
+            www.timeout = 30;
+            var asyncOperation = www.SendWebRequest();
+            asyncOperation.completed +=  _ =>
+            {
+                if (www.isNetworkError || www.isHttpError)
+                {
+                    if (!string.IsNullOrEmpty(www.downloadHandler.text))
+                    {
+                        error?.Invoke(www.downloadHandler.text);
+                    }
+                }
+                else
+                {
+                    success?.Invoke(www.downloadHandler.text);
+                }
 
-        /// <summary>GET; the answer as bytes (e.g. a preview image).</summary>
+                www.Dispose();
+                www = null;
+            };
+        }
+        
         public static void CreateGetRequest(string requestUrl, Action<byte[]> success, Action<string> error)
         {
             var www = UnityWebRequest.Get(requestUrl);
-            SetToken(www);
-            Send(www, () => success?.Invoke(www.downloadHandler.data), error);
+            www.SetRequestHeader("Authorization", DataController.GetToken);
+            www.timeout = 30;
+            www.SendWebRequest().completed += _ => Complete(www, () => success?.Invoke(www.downloadHandler.data), error);
         }
 
         public static void CreateDeleteRequest(string requestUrl, Action<string> success, Action<string> error)
         {
             var www = UnityWebRequest.Delete(requestUrl);
+            www.SetRequestHeader("Authorization", DataController.GetToken);
             www.downloadHandler = new DownloadHandlerBuffer();
-            SetToken(www);
-            Send(www, () => success?.Invoke(www.downloadHandler.text), error);
+            www.timeout = 30;
+            www.SendWebRequest().completed += _ => Complete(www, () => success?.Invoke(www.downloadHandler.text), error);
         }
 
-        /// <summary>Coroutine: POSTs the form (plus the DTO JSON as field "assetBundleInfo"), reporting upload progress 0..1.</summary>
+        /// <summary>
+        /// Posts the form with the bundle's DTO JSON as field ASSET_BUNDLE_INFO_FIELD, reporting the upload progress (0..1); run as a coroutine.
+        /// </summary>
         public static IEnumerator CreatePostRequest(string requestUrl, Action<string> success, Action<string> error, Action<float> progress, WWWForm form, string json)
         {
-            if (!string.IsNullOrEmpty(json))
-                form.AddField(ASSET_BUNDLE_INFO_FIELD, json);
+            form.AddField(ASSET_BUNDLE_INFO_FIELD, json);
 
             var www = UnityWebRequest.Post(requestUrl, form);
-            SetToken(www);
+            www.SetRequestHeader("Authorization", DataController.GetToken);
             var asyncOperation = www.SendWebRequest();
+
             while (!asyncOperation.isDone)
             {
                 progress?.Invoke(www.uploadProgress);
@@ -92,9 +155,19 @@ namespace RaldaVio.SDK.Managers
             }
 
             progress?.Invoke(1f);
-            Finish(www, () => success?.Invoke(www.downloadHandler.text), error);
+            Complete(www, () => success?.Invoke(www.downloadHandler.text), error);
         }
-        
+
+        private static void Complete(UnityWebRequest www, Action success, Action<string> error)
+        {
+            if (www.isNetworkError || www.isHttpError)
+                error?.Invoke(string.IsNullOrEmpty(www.downloadHandler?.text) ? www.error : www.downloadHandler.text);
+            else
+                success?.Invoke();
+
+            www.Dispose();
+        }
+
         public static void CheckConnection(Action callback)
         {
             if (!IsInternetConnectionActive())
@@ -108,34 +181,5 @@ namespace RaldaVio.SDK.Managers
         
         private static bool IsInternetConnectionActive() =>
             Application.internetReachability != NetworkReachability.NotReachable;
-
-        private static void SetToken(UnityWebRequest www)
-        {
-            string token = DataController.User != null ? DataController.GetToken : null;
-            if (!string.IsNullOrEmpty(token))
-                www.SetRequestHeader("Authorization", token);
-        }
-
-        private static void Send(UnityWebRequest www, Action onSuccess, Action<string> error)
-        {
-            www.timeout = 30;
-            var asyncOperation = www.SendWebRequest();
-            asyncOperation.completed += _ => Finish(www, onSuccess, error);
-        }
-
-        private static void Finish(UnityWebRequest www, Action onSuccess, Action<string> error)
-        {
-            if (www.isNetworkError || www.isHttpError)
-            {
-                string text = www.downloadHandler?.text;
-                error?.Invoke(string.IsNullOrEmpty(text) ? www.error : text);
-            }
-            else
-            {
-                onSuccess?.Invoke();
-            }
-
-            www.Dispose();
-        }
     }
 }

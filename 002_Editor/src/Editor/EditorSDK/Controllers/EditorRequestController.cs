@@ -21,13 +21,13 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
             if (model != null)
             {
                 var data = UnityEngine.JsonUtility.ToJson(model);
-                _client.UploadStringAsync(uri, data);
                 _client.UploadStringCompleted += _result.GetDataFromResponse;
+                _client.UploadStringAsync(uri, data);
             }
             else
             {
-                _client.DownloadStringAsync(uri);
                 _client.DownloadStringCompleted += _result.GetDataFromResponse;
+                _client.DownloadStringAsync(uri);
             }
         }
     }
@@ -40,7 +40,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         {
             if (args.Error != null)
             {
-                UnityEngine.Debug.LogError(GetErrorMessage(args.Error));
+                UnityEngine.Debug.Log(GetErrorMessage(args.Error));
             }
             else
             {          
@@ -53,7 +53,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         {
             if (args.Error != null)
             {
-                UnityEngine.Debug.LogError(GetErrorMessage(args.Error));
+                UnityEngine.Debug.Log(GetErrorMessage(args.Error));
             }
             else
             {

@@ -694,7 +694,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 case BundleObjectType.BUILDING_ITEM:
                 case BundleObjectType.INVENTORY_OBJECT:
 
-                    string prefabPath = BuildAndUploadHelper.PathToPrefab +_selectedObject.name + ".prefab";
+                    string prefabPath = BuildAndUploadHelper.PathToPrefab + "/" + _selectedObject.name + ".prefab";
                     if (PrefabUtility.IsAnyPrefabInstanceRoot(_selectedObject) &&
                         !PrefabUtility.IsPartOfModelPrefab(_selectedObject))
                     {
