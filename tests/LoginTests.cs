@@ -48,11 +48,17 @@ namespace RaldaVio.SDK.Tests
             lock (_log) return _log.Any(l => l.Contains(text));
         }
 
+        // Called on the editor's main thread, as the Splash screen calls it: the answer comes back through the main loop.
+        private static void Login(string login, string password, Action<UserInfoDTO> onLoggedIn)
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new MainLoop.Context());
+            LoginController.Login(new LoginDTO { Login = login, Password = password }, onLoggedIn);
+        }
+
         private static void LogIn(string login, string password)
         {
             UserInfoDTO user = null;
-            NetworkTests.Pump(() => user != null && DataController.User != null,
-                () => LoginController.Login(new LoginDTO { Login = login, Password = password }, u => user = u));
+            NetworkTests.Pump(() => user != null && DataController.User != null, () => Login(login, password, u => user = u));
         }
 
         [Fact]
@@ -101,7 +107,7 @@ namespace RaldaVio.SDK.Tests
         public void WrongPassword_LogsTheServersAnswer_AndLogsNoOneIn()
         {
             bool called = false;
-            LoginController.Login(new LoginDTO { Login = "creator", Password = "nope" }, u => called = true);
+            Login("creator", "nope", u => called = true);
             NetworkTests.Pump(() => Logged("Wrong login or password."));
 
             Assert.False(called);

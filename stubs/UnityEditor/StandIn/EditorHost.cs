@@ -57,6 +57,7 @@ namespace UnityEditor.StandIn
 
         public static void Start(string projectFolder, Assembly sdk)
         {
+            SynchronizationContext.SetSynchronizationContext(new MainLoop.Context());
             ProjectFolder = Path.GetFullPath(projectFolder).TrimEnd('/', '\\');
             string assets = Path.Combine(ProjectFolder, "Assets");
             Directory.CreateDirectory(assets);
@@ -163,6 +164,7 @@ namespace UnityEditor.StandIn
         /// <summary>Runs the editor for that many seconds, in real time, in steps of 0.1 s; then draws every window.</summary>
         public static void Tick(float seconds)
         {
+            SynchronizationContext.SetSynchronizationContext(new MainLoop.Context());
             int steps = Math.Max(1, (int)Math.Round(seconds / Step));
             for (int i = 0; i < steps; i++)
                 RunStep();
@@ -487,6 +489,7 @@ namespace UnityEditor.StandIn
         {
             if (!s_Started_)
                 throw new InvalidOperationException("EditorHost.Start first.");
+            SynchronizationContext.SetSynchronizationContext(new MainLoop.Context());
             line = (line ?? "").Trim();
             if (line.Length == 0 || line.StartsWith("#"))
                 return "";

@@ -24,6 +24,16 @@ namespace UnityEngine.StandIn
         private static bool s_Ticking;
         private static long s_Frame;
 
+        /// <summary>
+        /// The main thread's SynchronizationContext, as Unity's: what .NET posts to it (e.g. WebClient's completed events) runs on the next Tick.
+        /// </summary>
+        public sealed class Context : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));
+
+            public override System.Threading.SynchronizationContext CreateCopy() => this;
+        }
+
         /// <summary>Queues an action to run on the next Tick (on the main thread). Thread-safe.</summary>
         public static void Post(Action action)
         {

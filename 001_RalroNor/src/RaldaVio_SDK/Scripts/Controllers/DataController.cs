@@ -23,7 +23,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         public static string GetWallet { get { return User.OpenSeaWallet; } }
         public static string GetToken { get { return User.Token; } }
         public static string GetAutor { get { return User.NickName; } }
-        public static UserInfoDTO User { get { lock (RegistryLock) return JsonConvert.DeserializeObject<UserInfoDTO>(LoadUserInfo()); } }        
+        public static UserInfoDTO User { get { return JsonConvert.DeserializeObject<UserInfoDTO>(LoadUserInfo()); } }        
         public static VersionSDK CurrentVersionSDK { get { return new VersionSDK(CURRENT_VERSION_SDK); } }
         static string LoadUserInfo()
         {
@@ -57,9 +57,6 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
 
         private const string RegistryKeyName = @"SOFTWARE\RaldaVio LTD\RaldaVio SDK";
 
-        // Mono's registry is not safe for one key opened from two threads (a login answer arrives on a worker thread).
-        private static readonly object RegistryLock = new object();
-
         public static string GetUserID { get { return DecodeToken(GetToken)?.nameid; } }
 
         public static string VersionSDK
@@ -85,18 +82,15 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         /// </summary>
         public static void ClearRegistryKey(DataKeyType keyType = DataKeyType.ALL)
         {
-            lock (RegistryLock)
+            if (keyType == DataKeyType.ALL)
             {
-                if (keyType == DataKeyType.ALL)
-                {
-                    Registry.CurrentUser.DeleteSubKeyTree(RegistryKeyName, false);
-                    return;
-                }
+                Registry.CurrentUser.DeleteSubKeyTree(RegistryKeyName, false);
+                return;
+            }
 
-                using (RegistryKey registry = Registry.CurrentUser.CreateSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree))
-                {
-                    registry.DeleteValue(keyType.ToString(), false);
-                }
+            using (RegistryKey registry = Registry.CurrentUser.CreateSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                registry.DeleteValue(keyType.ToString(), false);
             }
         }
 
@@ -138,7 +132,6 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
 
         static object ReadValue(DataKeyType keyType, object defaultValue)
         {
-            lock (RegistryLock)
             using (RegistryKey registry = Registry.CurrentUser.CreateSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
                 return registry.GetValue(keyType.ToString()) ?? defaultValue;
@@ -147,7 +140,6 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
 
         static void WriteValue(DataKeyType keyType, object value)
         {
-            lock (RegistryLock)
             using (RegistryKey registry = Registry.CurrentUser.CreateSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
                 registry.SetValue(keyType.ToString(), value);
