@@ -14,6 +14,7 @@ using RaldaVio.SDK.MonoBehaviours.Controllers;
 using RaldaVio.SDK.MonoBehaviours.Controllers.PreviewCamera;
 using RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize;
 using UnityEditor;
+using UnityEditor.StandIn;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -186,23 +187,34 @@ namespace RaldaVio.SDK.Tests
         private static int PreviewWidth(JToken bundle) =>
             PngWidth(new WebClient().DownloadData(string.Format(URLContainer.BUNDLES_PREVIEW_LINK, (int)bundle["id"])));
 
+        // Job 1 as the editor joins it: Build & Upload builds the avatar, generates the view from UploadBundleView.prefab (test data:
+        // the prefab is a Unity asset not written here) and starts play mode; the user fills the view in and uploads.
         [Fact]
-        public void Avatar_IsUploadedWithItsPreview_AndOkLeavesPlayMode()
+        public void Avatar_BuiltInTheEditor_IsUploadedFromThePrefabsView_AndOkLeavesPlayMode()
         {
-            MakeView(AVATAR);
-            TypeName("Robo Cat!#");
-            _description.text = "A cat";
-            Click(_terms);
+            if (EditorHost.ProjectFolder == null)
+                EditorHost.Start(_root + "-host", typeof(UploadBundleUIController).Assembly);
+            Engine.dataPath = Path.Combine(_root, "Assets");
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            Directory.CreateDirectory(Path.Combine(Engine.dataPath, "Editor Default Resources"));
+            File.Copy(Path.Combine(data, "UploadBundleView.prefab"), Path.Combine(Engine.dataPath, "Editor Default Resources", "UploadBundleView.prefab"));
+            File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Engine.dataPath, "Models")).FullName, "hero.fbx"), new byte[2048]);
+            PlayerSettings.SetApiCompatibilityLevel(BuildTargetGroup.Standalone, ApiCompatibilityLevel.NET_4_6);
+            const string panel = "Upload View UI [AUTO GENERATED]/Canvas/Panel/";
+            foreach (string action in new[] { "scene " + Path.Combine(data, "Avatar.json"), "select ModelPivot [DROP YOUR MODEL HERE]/Hero",
+                "menu RaldaVio SDK/Build & Upload", "wait 1", "click Build", "wait 3", $"type \"{panel}Name\" Robo Cat!#",
+                $"type \"{panel}Description\" A cat", $"toggle \"{panel}Terms\"", $"click \"{panel}Upload\"" })
+                EditorHost.Do(action);
+            Pump(() => EditorHost.Do("show").Contains("Message: Upload success!!"));
 
-            Assert.Equal("Upload success!!", UploadAndWait());
             Assert.False(File.Exists(BuildAndUploadHelper.PathToBundle));
             var bundle = Uploaded(AVATAR, "Robo Cat");
-            Assert.Equal("A cat|Creator|True|MALE", $"{bundle["description"]}|{bundle["author"]}|{bundle["isPublic"]}|{bundle["gender"]}");
+            Assert.Equal("A cat|Creator|True|OTHER", $"{bundle["description"]}|{bundle["author"]}|{bundle["isPublic"]}|{bundle["gender"]}");
             Assert.Equal(512, PreviewWidth(bundle));
 
-            Click(_ok);
-            Assert.False(_ui.UploadResponseRef.ViewRef.activeSelf);
-            Assert.Equal(false, s_RequestedPlaying.GetValue(null));
+            EditorHost.Do($"click \"{panel}Response/Popup/OK\"");
+            EditorHost.Do("wait 1");
+            Assert.False(Engine.isPlaying);
         }
 
         [Fact]

@@ -254,7 +254,9 @@ namespace UnityEngine
                     if (f.IsInitOnly && f.FieldType.IsValueType)
                         continue;
                     object value = f.GetValue(comp);
-                    if (value is Object o)
+                    if (value is Events.UnityEventBase unityEvent && !f.IsInitOnly)
+                        f.SetValue(comp, unityEvent.CopyFor(o => !ReferenceEquals(o, null) && map.TryGetValue(o, out Object n) ? n : o));
+                    else if (value is Object o)
                     {
                         if (map.TryGetValue(o, out Object n))
                             f.SetValue(comp, n);

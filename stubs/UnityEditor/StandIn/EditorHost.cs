@@ -477,6 +477,29 @@ namespace UnityEditor.StandIn
                     sb.Append(Gui.Render(Title(window), lines));
             if (Selection.activeGameObject != null && s_InspectorLines != null)
                 sb.Append(Gui.Render(s_InspectorTitle, s_InspectorLines));
+            if (Engine.isPlaying)
+                sb.Append(GameView());
+            return sb.ToString();
+        }
+
+        // The Game view in play mode: the active uGUI controls, by object path, in hierarchy order.
+        private static string GameView()
+        {
+            var sb = new StringBuilder("=== Game ===\n");
+            foreach (Transform t in Engine.RootGameObjects.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()))
+            {
+                string path = t.name;
+                for (Transform p = t.parent; p != null; p = p.parent)
+                    path = p.name + "/" + path;
+                if (t.GetComponent<Text>() is Text text) sb.AppendLine(path + ": " + text.text);
+                if (t.GetComponent<InputField>() is InputField field) sb.AppendLine("[input] " + path + ": " + field.text);
+                if (t.GetComponent<Toggle>() is Toggle toggle) sb.AppendLine((toggle.isOn ? "[x] " : "[ ] ") + path);
+                if (t.GetComponent<Button>() is Button button) sb.AppendLine("[button] " + path + (button.interactable ? "" : " (disabled)"));
+                if (t.GetComponent<Dropdown>() is Dropdown dropdown)
+                    sb.AppendLine("[dropdown] " + path + ": " + (dropdown.options.Count > 0 ? dropdown.options[dropdown.value].text : "")
+                                  + " (options: " + string.Join("|", dropdown.options.Select(o => o.text)) + ")");
+                if (t.GetComponent<Image>() is Image image) sb.AppendLine("[image] " + path + ": " + Math.Round(image.fillAmount * 100) + "%");
+            }
             return sb.ToString();
         }
 
@@ -599,10 +622,10 @@ namespace UnityEditor.StandIn
             Console.WriteLine("Scene loaded: " + file + " (" + string.Join(", ", Engine.RootGameObjects.Select(r => r.name)) + ")");
         }
 
-        /// <summary>click/type/toggle/choose/pick/drop: uGUI controls in play mode (click/type/toggle), else the window whose screen shows the target.</summary>
+        /// <summary>click/type/toggle/choose/pick/drop: uGUI controls in play mode (click/type/toggle/choose), else the window whose screen shows the target.</summary>
         private static void Act(string verb, string target, string value)
         {
-            if (Engine.isPlaying && (verb == "click" || verb == "type" || verb == "toggle") && ActOnUi(verb, target, value))
+            if (Engine.isPlaying && (verb == "click" || verb == "type" || verb == "toggle" || verb == "choose") && ActOnUi(verb, target, value))
                 return;
             var action = new GuiAction { Verb = verb, Target = target, Value = value };
             if (verb == "pick")
@@ -677,7 +700,16 @@ namespace UnityEditor.StandIn
                     if (!(go.GetComponentInChildren<InputField>() is InputField input))
                         return false;
                     input.ActivateInputField();
-                    input.text = value ?? "";
+                    input.text = "";
+                    foreach (char c in value ?? "")
+                        input.text += c;
+                    return true;
+                case "choose":
+                    if (!(go.GetComponentInChildren<Dropdown>() is Dropdown dropdown))
+                        return false;
+                    int index = dropdown.options.FindIndex(o => string.Equals(o.text, value, StringComparison.OrdinalIgnoreCase));
+                    if (index >= 0)
+                        dropdown.value = index;
                     return true;
                 default:
                     if (!(go.GetComponentInChildren<Toggle>() is Toggle t))
