@@ -43,7 +43,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
             _config = config;
             if (_config == null) return;
 
-            NetworkManager.CreateGetRequest(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_RULES, RulesLoaded, RulesFailed);
+            NetworkManager.GetRules(RulesLoaded, RulesFailed);
         }
 
         #region Validation
