@@ -173,7 +173,6 @@ namespace RaldaVio.SDK.Tests
         {
             Engine.SetLayerName(8, "Terrain");
             var world = new GameObject("World").AddComponent<WorldConfig>();
-            world.GeneralInfo = new ModelGeneralInfo(); // Unity's serializer creates it
             world.World360PreviewPos = new Vector3(1, 2, 3);
             new GameObject("Ground") { layer = 8 }.AddComponent<BoxCollider>().transform.SetParent(world.transform);
             EditorHost.Do("select World");

@@ -18,9 +18,7 @@ namespace UnityEditor
     public struct AssetBundleBuild
     {
         public string assetBundleName;
-        public string assetBundleVariant;
         public string[] assetNames;
-        public string[] addressableNames;
     }
 
     public class BuildPipeline

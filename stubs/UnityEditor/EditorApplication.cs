@@ -34,16 +34,6 @@ namespace UnityEditor
             set { s_RequestedPlaying = value == Engine.isPlaying ? (bool?)null : value; }
         }
 
-        public static double timeSinceStartup
-        {
-            get { return s_Clock.Elapsed.TotalSeconds; }
-        }
-
-        internal static void RaiseUpdate()
-        {
-            update?.Invoke();
-        }
-
         internal static void RaiseQuitting()
         {
             quitting?.Invoke();

@@ -50,15 +50,6 @@ namespace UnityEditor
         public static void SetDirty(UnityEngine.Object target)
         {
         }
-
-        public static void DisplayProgressBar(string title, string info, float progress)
-        {
-            Console.WriteLine("Progress: " + title + ": " + info + " " + Mathf.RoundToInt(progress * 100) + "%");
-        }
-
-        public static void ClearProgressBar()
-        {
-        }
     }
 
     public class Undo

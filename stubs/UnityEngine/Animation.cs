@@ -18,9 +18,6 @@ namespace UnityEngine
             get { return m_Length; }
         }
 
-        public float frameRate { get; set; } = 60f;
-
-        public bool legacy { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -43,8 +40,6 @@ namespace UnityEngine
         internal readonly Dictionary<HumanBodyBones, Transform> m_Bones = new Dictionary<HumanBodyBones, Transform>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-
-        public bool applyRootMotion { get; set; }
 
         /// <summary>True when a humanoid bone map was given (StandIn.Assets.SetHumanBone).</summary>
         public bool isHuman

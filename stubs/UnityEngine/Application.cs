@@ -10,12 +10,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork = 2
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsEditor = 7,
-        LinuxEditor = 16
-    }
-
     public static class Application
     {
         public static string dataPath
@@ -33,25 +27,10 @@ namespace UnityEngine
             get { return Engine.isPlaying; }
         }
 
-        public static bool isEditor
-        {
-            get { return true; }
-        }
-
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.WindowsEditor; }
-        }
-
         /// <summary>The host may set it through Engine.internetReachability.</summary>
         public static NetworkReachability internetReachability
         {
             get { return Engine.internetReachability; }
-        }
-
-        public static string persistentDataPath
-        {
-            get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Engine.dataPath) ?? "", "PersistentData"); }
         }
 
         public static void OpenURL(string url)

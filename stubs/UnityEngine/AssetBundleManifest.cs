@@ -13,10 +13,5 @@ namespace UnityEngine
         {
             m_Bundles = bundleNames ?? new string[0];
         }
-
-        public string[] GetAllAssetBundles()
-        {
-            return (string[])m_Bundles.Clone();
-        }
     }
 }

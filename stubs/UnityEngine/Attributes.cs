@@ -75,9 +75,4 @@ namespace UnityEngine
             m_Type2 = requiredComponent3;
         }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
 }

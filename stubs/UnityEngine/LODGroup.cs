@@ -25,19 +25,9 @@ namespace UnityEngine
 
         public float size { get; set; } = 1f;
 
-        public int lodCount
-        {
-            get { return m_LODs.Length; }
-        }
-
         public void SetLODs(LOD[] lods)
         {
             m_LODs = lods == null ? new LOD[0] : (LOD[])lods.Clone();
-        }
-
-        public LOD[] GetLODs()
-        {
-            return (LOD[])m_LODs.Clone();
         }
 
         /// <summary>Fits the reference point and size to the LOD renderers' bounds, in local space.</summary>

@@ -25,17 +25,5 @@ namespace UnityEngine
         {
             return Engine.LayerToName(layer);
         }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1)
-                    mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

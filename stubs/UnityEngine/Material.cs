@@ -61,12 +61,6 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public bool HasProperty(string name)
         {
             return (m_Shader && m_Shader.HasProperty(name)) || m_Textures.ContainsKey(name) || m_Colors.ContainsKey(name) ||

@@ -35,11 +35,6 @@ namespace UnityEngine
             get { return m_Vertices.Length; }
         }
 
-        public int subMeshCount
-        {
-            get { return 1; }
-        }
-
         public Bounds bounds
         {
             get
@@ -67,20 +62,10 @@ namespace UnityEngine
             return m_BlendShapeNames[shapeIndex];
         }
 
-        public int GetBlendShapeIndex(string blendShapeName)
-        {
-            return m_BlendShapeNames.IndexOf(blendShapeName);
-        }
-
         public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
         {
             if (!m_BlendShapeNames.Contains(shapeName))
                 m_BlendShapeNames.Add(shapeName);
-        }
-
-        public void ClearBlendShapes()
-        {
-            m_BlendShapeNames.Clear();
         }
 
         #endregion
@@ -94,10 +79,6 @@ namespace UnityEngine
         }
 
         public void RecalculateBounds()
-        {
-        }
-
-        public void RecalculateNormals()
         {
         }
     }

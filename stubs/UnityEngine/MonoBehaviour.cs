@@ -10,10 +10,5 @@ namespace UnityEngine
         {
             return StandIn.MainLoop.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            StandIn.MainLoop.StopCoroutines(this);
-        }
     }
 }

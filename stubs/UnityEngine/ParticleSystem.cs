@@ -6,7 +6,6 @@ namespace UnityEngine
         private int m_MaxParticles = 1000;
         private bool m_TrailsEnabled;
         private bool m_CollisionEnabled;
-        private float m_Duration = 5f;
         private bool m_Loop = true;
 
         public struct MainModule
@@ -22,12 +21,6 @@ namespace UnityEngine
             {
                 get { return m_ParticleSystem.m_MaxParticles; }
                 set { m_ParticleSystem.m_MaxParticles = value; }
-            }
-
-            public float duration
-            {
-                get { return m_ParticleSystem.m_Duration; }
-                set { m_ParticleSystem.m_Duration = value; }
             }
 
             public bool loop
@@ -87,11 +80,6 @@ namespace UnityEngine
         public float time { get; set; }
 
         public bool isPlaying { get; private set; }
-
-        public int particleCount
-        {
-            get { return 0; }
-        }
 
         public void Simulate(float t)
         {

@@ -31,24 +31,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
-        public static bool HasKey(string key)
-        {
-            lock (s_Lock)
-                return s_Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-                s_Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-                s_Values.Clear();
-        }
-
         public static void Save()
         {
         }

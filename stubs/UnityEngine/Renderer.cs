@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Renderer, MeshRenderer, SkinnedMeshRenderer, TrailRenderer, LineRenderer and MeshFilter.
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -9,10 +8,6 @@ namespace UnityEngine
         private Material[] m_SharedMaterials = new Material[0];
 
         public bool enabled { get; set; } = true;
-
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-
-        public bool receiveShadows { get; set; } = true;
 
         public Material[] sharedMaterials
         {
@@ -67,10 +62,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isVisible
-        {
-            get { return false; }
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -117,32 +108,10 @@ namespace UnityEngine
     {
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
     }
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] m_Positions = new Vector3[2];
-
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { System.Array.Resize(ref m_Positions, value); }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return m_Positions[index];
-        }
     }
 
     public sealed class MeshFilter : Component

@@ -24,11 +24,6 @@ namespace UnityEngine
             get { return m_RenderQueue; }
         }
 
-        public bool isSupported
-        {
-            get { return true; }
-        }
-
         public static Shader Find(string name)
         {
             if (name == null)

@@ -9,19 +9,6 @@ namespace UnityEngine
         ARGB32 = 5
     }
 
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
-    }
-
     public class Texture : Object
     {
         protected int m_Width;
@@ -39,7 +26,5 @@ namespace UnityEngine
             set { m_Height = value; }
         }
 
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 }

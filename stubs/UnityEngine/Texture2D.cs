@@ -61,14 +61,6 @@ namespace UnityEngine
             return (Color[])m_Pixels.Clone();
         }
 
-        public Color32[] GetPixels32()
-        {
-            var r = new Color32[m_Pixels.Length];
-            for (int i = 0; i < r.Length; i++)
-                r[i] = m_Pixels[i];
-            return r;
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != m_Pixels.Length)

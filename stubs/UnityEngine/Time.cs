@@ -15,9 +15,5 @@ namespace UnityEngine
             get { return Engine.time; }
         }
 
-        public static float realtimeSinceStartup
-        {
-            get { return Engine.time; }
-        }
     }
 }

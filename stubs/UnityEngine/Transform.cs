@@ -45,11 +45,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetParent(Transform p)
         {
             SetParent(p, true);
@@ -94,14 +89,6 @@ namespace UnityEngine
                 t = found;
             }
             return t;
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (ReferenceEquals(t, p))
-                    return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator()
@@ -189,11 +176,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 r = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition;
@@ -210,33 +192,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            return TransformPoint(v) - TransformPoint(Vector3.zero);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + TransformDirection(translation);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            if (d != Vector3.zero)
-                rotation = Quaternion.LookRotation(d, Vector3.up);
         }
 
         private static float Div(float a, float b)

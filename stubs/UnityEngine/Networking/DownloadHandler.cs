@@ -76,10 +76,5 @@ namespace UnityEngine.Networking
                 m_Stream.Write(data, 0, dataLength);
             return true;
         }
-
-        public static string GetContent(UnityWebRequest www)
-        {
-            return www.downloadHandler?.text;
-        }
     }
 }

@@ -125,11 +125,6 @@ namespace UnityEngine.Networking
             m_RequestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            return name != null && m_RequestHeaders.TryGetValue(name, out string v) ? v : null;
-        }
-
         #endregion
 
         #region State
@@ -167,22 +162,6 @@ namespace UnityEngine.Networking
         public float downloadProgress
         {
             get { return m_DownloadProgress; }
-        }
-
-        public ulong uploadedBytes
-        {
-            get { return (ulong)Interlocked.Read(ref m_UploadedBytes); }
-        }
-
-        public ulong downloadedBytes
-        {
-            get { return (ulong)Interlocked.Read(ref m_DownloadedBytes); }
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            lock (m_ResponseHeaders)
-                return name != null && m_ResponseHeaders.TryGetValue(name, out string v) ? v : null;
         }
 
         public Dictionary<string, string> GetResponseHeaders()

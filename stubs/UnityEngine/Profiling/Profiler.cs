@@ -1,14 +1,7 @@
-// Stand-in for Unity's UnityEngine.Profiling.Profiler (no profiling here).
+// Stand-in for Unity's UnityEngine.Profiling (the SDK only imports the namespace).
 namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
-        }
     }
 }

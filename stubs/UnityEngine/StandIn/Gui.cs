@@ -157,13 +157,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // The last screen drawn under this title, or null.
-        public static List<GuiLine> LastScreen(string title)
-        {
-            s_Screens.TryGetValue(title ?? string.Empty, out List<GuiLine> lines);
-            return lines;
-        }
-
         // Forgets the screen of a title (e.g. a closed window).
         public static void Forget(string title)
         {

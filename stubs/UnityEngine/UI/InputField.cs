@@ -13,11 +13,6 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         private string m_Text = "";
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
