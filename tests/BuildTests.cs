@@ -31,9 +31,11 @@ namespace RaldaVio.SDK.Tests
         private readonly string _dataPath = Engine.dataPath;
         private readonly List<string> _log = new List<string>();
         private readonly RulesObject _rules;
+        private readonly BackendFixture _backend;
 
         public BuildTests(BackendFixture backend)
         {
+            _backend = backend;
             if (EditorHost.ProjectFolder == null)
                 EditorHost.Start(_root + "-host", typeof(BuildAndUploadWindow).Assembly);
             Engine.dataPath = Directory.CreateDirectory(_root + "/Assets").FullName;
@@ -49,6 +51,7 @@ namespace RaldaVio.SDK.Tests
             if (Engine.isPlaying)
                 EditorHost.Do("stop");
             Clear();
+            DataController.ClearRegistryKey();
             Engine.dataPath = _dataPath;
             Directory.Delete(_root, true);
         }
@@ -116,6 +119,13 @@ namespace RaldaVio.SDK.Tests
             var price = screen.Substring(screen.IndexOf("=== Price Info ==="));
             Assert.Contains("MESHES\n10\n", price.Replace("\r", ""));
             Assert.Contains("Total\n19", price.Replace("\r", ""));
+
+            EditorHost.Do("click Accepted (10)");   // back on Build & Upload
+            Model<BuildingItemConfig>("Lamp");      // picked in the Hierarchy, Price Info still open
+            Menu.GetBuildWindow();                  // focused again: Init on the lamp, whose rules are still on their way
+            Gui.Draw("", 500, Engine.AllObjects.OfType<BuildAndUploadWindow>().Single().OnGUI);
+            Assert.DoesNotContain("Exception", Gui.Render("", Gui.Draw("", 500, Engine.AllObjects.OfType<PriceInfoWindow>().Single().OnGUI)));
+            Assert.Contains("Price Count:\n10\n", EditorHost.Do("wait 1").Replace("\r", ""));
         }
 
         [Fact]
@@ -140,20 +150,26 @@ namespace RaldaVio.SDK.Tests
             Assert.Empty(Engine.AllObjects.OfType<BuildAndUploadWindow>());
             Assert.False(File.Exists(BuildAndUploadHelper.PathToBundle));
 
-            OpenBuildWindow();
             LoginController.LogOut();
+            OpenBuildWindow();
             Assert.Contains("Please Login firts.", EditorHost.Do("show"));
+            _backend.LogIn("creator", "creator-pass");
+            Assert.DoesNotContain("Exception", EditorHost.Do("select Stage/Hero"));
+            OpenBuildWindow();
+            Assert.Contains("Errors (", EditorHost.Do("show"));
+            Assert.False(Logged("NullReferenceException"));
         }
 
         [Fact]
         public void Build_MendsPlayerSettings_ThenBuildsTheBundle_StoresItsData_AndStartsPlayMode()
         {
-            var item = Model<BuildingItemConfig>("Chair");
+            var item = Model<BuildingItemConfig>("Chair", 2);
             PlayerSettings.SetApiCompatibilityLevel(BuildTargetGroup.Standalone, ApiCompatibilityLevel.NET_2_0);
             OpenBuildWindow();
             EditorHost.Do("click Build");
             Assert.True(ModelImportPostprocessor.IsCorrectPlayerSettings);
             Assert.Empty(Engine.AllObjects.OfType<BuildAndUploadWindow>());
+            item.LODObject = item.transform.GetChild(1);   // the price falls from 19 to 10 once the rules validate it again
 
             OpenBuildWindow();
             EditorHost.Do("click Build");

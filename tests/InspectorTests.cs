@@ -32,7 +32,7 @@ namespace RaldaVio.SDK.Tests
 {'name':'H','children':[{'name':'T','children':[{'name':'T'}]},{'name':'I','children':[{'name':'I'}]}]},{'name':'Lamp','components':[{'type':'Light'}]}]}],
 'meshes':{'e':{'vertices':[],'triangles':[]},'m':{'vertices':[[0,0,0],[1,0,0],[0,1,0],[1,1,0]],'triangles':[0,1,2,1,3,2],'blendShapes':['open'],'asset':'Assets/m.fbx'}},'materials':{'s':{'shader':'Standard'}}}";
         private const string Item = @"{'objects':[{'name':'Item','components':[{'type':'RaldaVio.SDK.BundleObject.BuildingItemConfig'},{'type':'Animator','controller':'c'}],
-'children':[{'name':'Door','components':[{'type':'MeshFilter','mesh':'q'},{'type':'MeshRenderer','materials':['u']},{'type':'BoxCollider'}],'children':[{'name':'Handle'}]},
+'children':[{'name':'Door','rotation':[0,30,0],'components':[{'type':'MeshFilter','mesh':'q'},{'type':'MeshRenderer','materials':['u']},{'type':'BoxCollider'}],'children':[{'name':'Handle'}]},
 {'name':'Seat'},{'name':'Big','components':[{'type':'MeshFilter','mesh':'b'},{'type':'MeshRenderer','materials':['u']}]}]}],
 'meshes':{'q':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[0,1,2]},'b':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[BIG]}},
 'materials':{'u':{'shader':'Unlit/Color'}},'animators':{'c':{'clips':[{'name':'a','length':25}]}}}";
@@ -59,7 +59,7 @@ namespace RaldaVio.SDK.Tests
             CloseWindows();
             Engine.LogWritten -= Log;
             Console.SetOut(_console);
-            LoginController.LogOut();
+            DataController.ClearRegistryKey();
             Directory.Delete(_project, true);
         }
 
@@ -143,8 +143,10 @@ namespace RaldaVio.SDK.Tests
             Contains("You need to have collider on item with sitting config.", Do("type 1 Sea", "click Seat", "click Select"));
             IsType<SittingInteractionConfig>(cfg.InteractionsObj[1].InteractionConfig);
 
-            Do("click Edit", "choose \"Door Opening Type\" ROTATION", "click Setup:", "type \"Door Rotation Angle\" 90", "toggle \"Is door opened\"");
-            Equal(90f, Rot("Item/Door").y, 2);
+            Do("click Edit");
+            Equal(30f, Rot("Item/Door").y, 2);   // the door keeps its own rotation while closed
+            Do("choose \"Door Opening Type\" ROTATION", "click Setup:", "type \"Door Rotation Angle\" 90", "toggle \"Is door opened\"");
+            Equal(120f, Rot("Item/Door").y, 2);
             Do("click Select", "click Handle", "click Select");
             False(cfg.IsAllInteractionSetupDone());
             Obj("Item/Seat").AddComponent<BoxCollider>();

@@ -43,7 +43,7 @@ namespace RaldaVio.SDK.Tests
     public class BackendCollection : ICollectionFixture<BackendFixture> { }
 
     [Collection("Backend")]
-    public class NetworkTests
+    public class NetworkTests : IDisposable
     {
         private readonly BackendFixture _backend;
 
@@ -52,6 +52,8 @@ namespace RaldaVio.SDK.Tests
             _backend = backend;
             _backend.LogIn("creator", "creator-pass");
         }
+
+        public void Dispose() => DataController.ClearRegistryKey();
 
         /// <summary>Runs start, then ticks the main loop until done() or 10 s pass.</summary>
         public static void Pump(Func<bool> done, Action start = null)

@@ -37,6 +37,7 @@ namespace RaldaVio.SDK.Tests
         public void Dispose()
         {
             _server.CurrentVersion = _savedVersion;
+            DataController.ClearRegistryKey();
             Engine.dataPath = _savedDataPath;
             Directory.Delete(_project, true);
         }

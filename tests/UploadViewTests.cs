@@ -54,6 +54,7 @@ namespace RaldaVio.SDK.Tests
             MainLoop.Clear();
             Engine.isPlaying = false;
             s_RequestedPlaying.SetValue(null, null);
+            DataController.ClearRegistryKey();
             Engine.dataPath = _savedDataPath;
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }

@@ -161,4 +161,8 @@ namespace UnityEditor
     internal class InspectorWindow : EditorWindow
     {
     }
+
+    internal class SceneHierarchyWindow : EditorWindow
+    {
+    }
 }

@@ -112,7 +112,7 @@ namespace UnityEngine
             return component;
         }
 
-        // As Unity's serializer does: a serialized field of a [Serializable] class or a list is never null.
+        // As Unity's serializer does: a serialized field of a [Serializable] class or a list is never null, nor are those inside one already set.
         private static void FillSerializedFields(object owner, int depth)
         {
             if (depth > 7)
@@ -120,14 +120,15 @@ namespace UnityEngine
             foreach (var f in owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(owner) != null || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly
+                if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly
                     || !t.IsClass || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null)
                     continue;
                 bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
                 if (!isList && !t.IsDefined(typeof(SerializableAttribute), false))
                     continue;
-                object value = Activator.CreateInstance(t);
-                f.SetValue(owner, value);
+                object value = f.GetValue(owner);
+                if (value == null)
+                    f.SetValue(owner, value = Activator.CreateInstance(t));
                 if (!isList)
                     FillSerializedFields(value, depth + 1);
             }

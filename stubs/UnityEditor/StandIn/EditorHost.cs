@@ -39,6 +39,7 @@ namespace UnityEditor.StandIn
         private static string s_InspectorTitle;
         private static SceneView s_SceneView;
         private static InspectorWindow s_InspectorWindow;
+        private static SceneHierarchyWindow s_HierarchyWindow;
         private static string s_PlaySnapshot;
         private static string s_PlaySelection;
         private static string[] s_DraggedPaths;
@@ -82,6 +83,7 @@ namespace UnityEditor.StandIn
                 ProjectBrowserWindow = CreateInternalWindow<ProjectBrowser>("Project");
                 CreateInternalWindow<AnimationWindow>("Animation");
                 s_InspectorWindow = CreateInternalWindow<InspectorWindow>("Inspector");
+                s_HierarchyWindow = CreateInternalWindow<SceneHierarchyWindow>("Hierarchy");
                 s_SceneView = CreateInternalWindow<SceneView>("Scene");
             }
 
@@ -538,6 +540,7 @@ namespace UnityEditor.StandIn
                     if (go == null && rest.Length > 0)
                         Console.WriteLine("No object: " + rest);
                     Selection.activeGameObject = go;
+                    s_HierarchyWindow.Focus();   // the object is clicked in the Hierarchy, which takes the focus
                     Inspect(go);
                     break;
                 case "click":

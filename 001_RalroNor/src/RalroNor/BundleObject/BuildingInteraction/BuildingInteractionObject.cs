@@ -60,6 +60,7 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 			{
 				case BuildingInteractionType.DOOR:
 					InteractionConfig = InteractionObj.AddComponent<DoorInteractionConfig>();
+					((DoorInteractionConfig)InteractionConfig).StartDoorRotation = InteractionObj.transform.localEulerAngles;
 					break;
 				case BuildingInteractionType.SITTING:
 					InteractionConfig = InteractionObj.AddComponent<SittingInteractionConfig>();

@@ -41,7 +41,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         public ValidationController(BundleObjectConfig config)
         {
             _config = config;
-            if (_config == null) return;
+            if (_config == null || !LoginController.IsLoggedIn) return;
 
             NetworkManager.GetRules(RulesLoaded, RulesFailed);
         }

@@ -317,7 +317,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 return false;
             }
 
-            return _modelInfo != null && _validator != null && GetBundleObject != null;
+            return _modelInfo != null && _validator != null && _currentUser != null && GetBundleObject != null;
         }
         public override void OnGUI()
         {
@@ -627,6 +627,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 Close();
                 return;
             }
+            SaveAssetBundleData();
 
             if (!ModelImportPostprocessor.IsCorrectPlayerSettings)
             {
