@@ -117,6 +117,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                         FileInfo[] fileInfos = dirInfo.GetFiles("*.*", SearchOption.AllDirectories);
                         foreach (FileInfo fi in fileInfos)
                         {
+                            if (_files.Contains(fi.FullName)) continue;
                             _files.Add(fi.FullName);
                             ImportItems.Add(new ImportItem(fi.FullName, bundleType, file));
                         }
@@ -224,7 +225,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                         {
                             ImportItems.RemoveAt(i);
                             _files.RemoveAt(i);
-                            return;
+                            break;
                         }
                         ImportItems[i] = file;
                     }
@@ -288,6 +289,8 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             EditorGUILayout.BeginVertical("Box");
             if (GUILayout.Button(new GUIContent("x", "Delete"), _deleteBtnStyle, GUILayout.Width(16), GUILayout.Height(14)))
             {
+                EditorGUILayout.EndVertical();
+                EditorGUILayout.EndHorizontal();
                 return null;
             }
             EditorGUILayout.EndVertical();
@@ -306,7 +309,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 return;
             }
 
-            if (!folder.Contains(Application.dataPath))
+            if (!(folder + "/").StartsWith(Application.dataPath + "/"))
             {
                 Debug.LogWarning("Unable to import files to the folder behind the project.");
                 return;
@@ -386,7 +389,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             get
             {
                 if (FI == null) return string.Empty;
-                return Name.Replace(Extension, "");
+                return Path.GetFileNameWithoutExtension(Name);
             }
         }
 

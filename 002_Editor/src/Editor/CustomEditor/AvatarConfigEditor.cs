@@ -18,6 +18,7 @@ namespace RaldaVio.SDK.EditorSDK
         
         public override void OnInspectorGUI()
         {
+            Undo.RecordObject(_target, "EditrAvatarConfig"); 
             EditorGUILayout.LabelField("Asset Bundle Type", _target.BundleType.ToString());
             
             
@@ -64,7 +65,6 @@ namespace RaldaVio.SDK.EditorSDK
             
             _target.CustomAnimator = (Animator) EditorGUILayout.ObjectField("Custom Animator Ref", _target.CustomAnimator, 
                 typeof(Animator), true);
-            Undo.RecordObject(_target, "EditrAvatarConfig"); 
             EditorUtility.SetDirty(_target); 
         }
     }

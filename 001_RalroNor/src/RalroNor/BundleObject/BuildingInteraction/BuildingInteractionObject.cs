@@ -78,6 +78,7 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 
 		public void DeleteObj()
 		{
+			if (InteractionConfig == null) return;
 			InteractionConfig.Clear();
 			GameObject.DestroyImmediate(InteractionConfig);
 		}

@@ -25,7 +25,7 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 
 		public override void Clear()
 		{
-			Object.DestroyImmediate(SittingTransform.gameObject);
+			if (SittingTransform != null) Object.DestroyImmediate(SittingTransform.gameObject);
 		}
 	}
 }

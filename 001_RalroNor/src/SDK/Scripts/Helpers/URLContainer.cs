@@ -93,7 +93,7 @@ namespace RaldaVio.SDK
 
             try
             {
-                return Int32.Parse(ToString().Replace(".", ""));
+                return Major * 1000000 + Minor * 1000 + Patch;
             }
             catch (Exception e)
             {

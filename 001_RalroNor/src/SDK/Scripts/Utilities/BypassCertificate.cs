@@ -5,6 +5,13 @@ namespace MainMenu.Utilities
 {
     public class BypassCertificate : CertificateHandler
     {
+        private readonly string _host;
+
+        public BypassCertificate(string host)
+        {
+            _host = host;
+        }
+
         protected override bool ValidateCertificate(byte[] certificateData)
         {
             if (certificateData == null || certificateData.Length == 0)
@@ -16,7 +23,8 @@ namespace MainMenu.Utilities
             {
                 using (var chain = new X509Chain())
                 {
-                    return chain.Build(new X509Certificate2(certificateData));
+                    var certificate = new X509Certificate2(certificateData);
+                    return chain.Build(certificate) && string.Equals(certificate.GetNameInfo(X509NameType.DnsName, false), _host, System.StringComparison.OrdinalIgnoreCase);
                 }
             }
             catch (System.Exception)

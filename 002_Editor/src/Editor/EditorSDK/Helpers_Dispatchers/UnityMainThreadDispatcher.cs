@@ -33,7 +33,7 @@ namespace RaldaVio.SDK.EditorSDK.Helpers
         {
                 lock (_executionQueue)
                 {
-                    _executionQueue.Enqueue(() => { EditorCoroutineHelper.Start(action); });
+                    _executionQueue.Enqueue(() => { EditorCoroutineHelper.Start(UnlockWrapper(action)); });
                 }
         }
         
@@ -42,6 +42,18 @@ namespace RaldaVio.SDK.EditorSDK.Helpers
             a();
             yield return null;
             _lock = false;
-        }        
+        }
+
+        IEnumerator UnlockWrapper(IEnumerator routine)
+        {
+            try
+            {
+                while (routine.MoveNext()) yield return routine.Current;
+            }
+            finally
+            {
+                _lock = false;
+            }
+        }
     }
 }

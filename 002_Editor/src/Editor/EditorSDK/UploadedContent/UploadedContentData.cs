@@ -11,7 +11,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
     public class UploadedContentData
     {
         public UploadedContentContainer Container = null;
-        public List<AssetBundleDTO> Content => Container.Content;
+        public List<AssetBundleDTO> Content => Container?.Content;
 
         public void SetupData(string response)
         {

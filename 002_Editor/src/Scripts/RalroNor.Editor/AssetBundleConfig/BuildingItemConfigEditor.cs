@@ -198,7 +198,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                             if (interactionObj == null)
                             {
                                 _target.InteractionsObj.RemoveAt(i);
-                                return;
+                                break;
                             }
 
                             _target.InteractionsObj[i] = interactionObj;
@@ -259,6 +259,9 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (GUILayout.Button(new GUIContent("X", "Remove interaction")))
             {
                 interactionObj?.DeleteObj();
+                EditorGUILayout.EndVertical();
+                EditorGUILayout.EndHorizontal();
+                EditorGUILayout.EndVertical();
                 return null;
             }
             GUILayout.FlexibleSpace();
@@ -331,6 +334,9 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                     if (_addedInteractionType == BuildingInteractionType.NONE)
                     {
                         Debug.LogWarning("Can`t add interaction. Please select interaction type.");
+                        EditorGUILayout.EndHorizontal();
+                        EditorGUILayout.EndVertical();
+                        EditorGUILayout.EndHorizontal();
                         return;
                     }
                     _isAddInteraction = false;

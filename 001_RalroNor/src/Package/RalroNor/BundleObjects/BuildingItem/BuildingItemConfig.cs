@@ -535,7 +535,8 @@ namespace RaldaVio.SDK.BundleObject
 
         private void CountPrice(RulesObject rulesObject)
         {
-            var priceRules = rulesObject.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) BuildingItemValidationRulesType.PRICE, ValidationMessageType.INFO);
+            var priceRules = rulesObject?.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) BuildingItemValidationRulesType.PRICE, ValidationMessageType.INFO);
+            if (string.IsNullOrEmpty(priceRules?.Value)) return;
             var itemPriceConfig = JsonConvert.DeserializeObject<ItemPriceConfig>(priceRules?.Value);
             ItemPriceConfig = itemPriceConfig;
 

@@ -77,7 +77,7 @@ namespace RaldaVio.SDK.DTO.BundleObject
                         return false;
                     case LipTrackingType.MORPH:
                         if (!MorphMesh) return false;
-                        if (!IsHaveBlendShapes && MorphMesh.sharedMesh.blendShapeCount < BlendShapeIdForMorph) return false;
+                        if (!IsHaveBlendShapes || MorphMesh.sharedMesh.blendShapeCount <= BlendShapeIdForMorph) return false;
                         if (IsHaveBlendShapes)
                         {
                             return true;
@@ -165,7 +165,7 @@ namespace RaldaVio.SDK.DTO.BundleObject
 
         public string[] GetBlendShapeNames()
         {
-            if (MorphMesh == null) return null;
+            if (MorphMesh == null || MorphMesh.sharedMesh == null) return null;
             Mesh mesh = MorphMesh.sharedMesh;
             string[] newBlendShapeNames = new string[mesh.blendShapeCount];
             for (int i = 0; i < mesh.blendShapeCount; i++)
@@ -182,7 +182,7 @@ namespace RaldaVio.SDK.DTO.BundleObject
             switch (Type)
             {                
                 case LipTrackingType.MORPH:
-                    if (MorphMesh == null) return;
+                    if (MorphMesh == null || MorphMesh.sharedMesh == null) return;
                     Mesh mesh = MorphMesh.sharedMesh;
                     for (int i = 0; i < mesh.blendShapeCount; i++)
                             MorphMesh.SetBlendShapeWeight(i, 0f);

@@ -55,6 +55,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             EditorGUILayout.LabelField("Asset Bundle Type", _target.BundleType.ToString());
             GUILayout.Space(10);
 
+            Undo.RecordObject(_target, "EditorAssetBundleConfig_" + _target.GetInstanceID());
             DrawGUI();
             GUILayout.Space(10);
             EditorGUILayout.LabelField("",GUI.skin.horizontalSlider);
@@ -69,7 +70,6 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             GUILayout.Space(10);
             if (GUI.changed)
             {
-                Undo.RecordObject(_target, "EditorAssetBundleConfig_" + _target.GetInstanceID());
                 EditorUtility.SetDirty(_target);
             }
         }

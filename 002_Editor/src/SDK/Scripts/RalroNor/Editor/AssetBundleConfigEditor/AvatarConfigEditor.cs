@@ -58,7 +58,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (_target.CameraViewOffset == Vector3.zero)
             {
                 Transform head = GetBoneByType(HumanBodyBones.Head);
-                Vector3 headPosWithOffset = _target.transform.position;
+                Vector3 headPosWithOffset = Vector3.zero;
                 if (head != null) headPosWithOffset = head.position - _target.transform.position;
                 _target.CameraViewOffset = new Vector3((float)Math.Round(headPosWithOffset.x, 3), (float)Math.Round(headPosWithOffset.y, 3), (float)Math.Round(headPosWithOffset.z, 3));
             }
@@ -399,7 +399,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                 {
                     foreach (Material m in r.sharedMaterials)
                     {
-                        if (m.shader.name != "Standard")
+                        if (m != null && m.shader.name != "Standard")
                             return true;
                     }
                 }

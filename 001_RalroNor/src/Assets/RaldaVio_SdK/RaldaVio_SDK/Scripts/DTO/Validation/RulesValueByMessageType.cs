@@ -24,7 +24,7 @@ namespace RaldaVio.SDK.DTO.Validation
         {
             try {
                 if (string.IsNullOrEmpty(field.Value)) return 0f;
-                return float.Parse(field.Value);
+                return float.Parse(field.Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
             }
             catch (Exception e) {
                 return 0f;
