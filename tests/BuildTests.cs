@@ -185,6 +185,23 @@ namespace RaldaVio.SDK.Tests
         }
 
         [Fact]
+        public void MainThreadDispatcher_GoesOnAfterAThrowingActionAndACoroutine()
+        {
+            var ran = new List<string>();
+            UnityMainThreadDispatcher.Instance.Enqueue(() => throw new InvalidOperationException("queued"));
+            UnityMainThreadDispatcher.Instance.Enqueue(Step(ran));
+            UnityMainThreadDispatcher.Instance.Enqueue(() => ran.Add("action"));
+            EditorHost.Do("wait 1");
+            Assert.Equal(new[] { "coroutine", "action" }, ran);
+        }
+
+        private static System.Collections.IEnumerator Step(List<string> ran)
+        {
+            ran.Add("coroutine");
+            yield return null;
+        }
+
+        [Fact]
         public void BuiltWorld_DecryptsWithTheUsersKey_BackToTheZip()
         {
             Engine.SetLayerName(8, "Terrain");
@@ -243,6 +260,7 @@ namespace RaldaVio.SDK.Tests
         {
             var item = Model<BuildingItemConfig>("Chair", 2);
 
+            Assert.True(item.Validate());   // no rules: no price
             item.Validate(_rules);
             Assert.Equal(19, item.CalculatedPriceConfig.TotalPrice); // 2 meshes × 5 + 2 slots × 4 + 1 box collider
             item.LODObject = item.transform.GetChild(1);

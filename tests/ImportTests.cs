@@ -106,6 +106,7 @@ namespace RaldaVio.SDK.Tests
 
             Assert.Equal(new[] { "Table.obj" }, ImportWindow.ImportItems.Select(i => i.Name));
             Assert.DoesNotContain("Chair.fbx", Texts(window));
+            Assert.Equal(0, Logged("GUI Error"));
         }
 
         [Fact]
@@ -120,8 +121,12 @@ namespace RaldaVio.SDK.Tests
             DropOn(window, "Avatar");
             Drag(Out("Chair.fbx"));
             DropOn(window, "Inventory");
+            Drag(Out("Pack"));
+            DropOn(window, "Avatar");
+            Drag(Out("Pack"));
+            DropOn(window, "Avatar");
 
-            Assert.Single(ImportWindow.ImportItems);
+            Assert.Equal(3, ImportWindow.ImportItems.Count);   // the dropped folder's files once
             Assert.Equal(BundleObjectType.AVATAR, ImportWindow.ImportItems[0].BundleType);
             Assert.Equal(1, Logged("Warning: Unable to add the same file."));
         }

@@ -155,6 +155,11 @@ namespace RaldaVio.SDK.Tests
             CloseWindows();
             Do("click X");
             True(cfg.InteractionsObj.Count == 1 && Obj("Item/Door").GetComponent<DoorInteractionConfig>() == null);
+            Do("click X");   // the seat's interaction was never edited: it has no sitting position
+            True(cfg.InteractionsObj.Count == 0 && Obj("Item/Seat").GetComponent<SittingInteractionConfig>() == null);
+            Do("click Add Interaction", "choose \"Select interaction type:\" DOOR", "click Add Interaction", "click X");   // one without an object
+            Empty(cfg.InteractionsObj);
+            False(Printed("GUI Error"));
         }
 
         [Fact]
@@ -229,6 +234,11 @@ namespace RaldaVio.SDK.Tests
             True(screen.Contains("Please, select Transform Jaw bone!!!") && screen.Contains("Please, select Runtime Animator Controller from Project!!!"));
             Contains("Please, select Skinned Mesh Renderer with Blend Shapes!!!", Do("choose \"Lip Tracking Type\" MORPH"));
             Contains("This Skinned Mesh Renderer doesn't have Blend Shapes!!!!", Do("pick \"Morph Mesh\" Avatar/Eyes"));
+            Obj("Avatar/Eyes").GetComponent<SkinnedMeshRenderer>().sharedMesh = null;
+            Contains("This Skinned Mesh Renderer doesn't have Blend Shapes!!!!", Do("show"));
+            var lip = Obj("Avatar").GetComponent<AvatarConfig>().LipSync;
+            (lip.MorphMesh, lip.BlendShapeIdForMorph) = (Obj("Avatar/Body").GetComponent<SkinnedMeshRenderer>(), 1);
+            False(lip.IsCanDoLipSyncProcess);   // the body has one blend shape
             Obj("Avatar").GetComponent<AvatarConfig>().CustomAnimation.AnimatorRef = new RuntimeAnimatorController();
             Contains("This Runtime Animator Controller doesn`t have animation clips!!!", Do("show"));
         }

@@ -78,6 +78,7 @@ namespace RaldaVio.SDK.Tests
 
             Assert.Contains("Sign in or", EditorHost.Do("click Log Out"));
             Assert.False(LoginController.IsLoggedIn);
+            Assert.Equal((null, null), (DataController.GetUserID, DataController.GetWallet));
         }
 
         [Fact]

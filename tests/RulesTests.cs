@@ -69,6 +69,10 @@ namespace RaldaVio.SDK.Tests
 
             Assert.Equal(70000, (int)rules.GetRulesValue(BundleObjectType.AVATAR, 1, ValidationMessageType.ERROR));
             Assert.Equal(2.5f, (float)rules.GetRulesValue(BundleObjectType.AVATAR, 1));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a comma decimal separator
+            try { Assert.Equal(2.5f, (float)rules.GetRulesValue(BundleObjectType.AVATAR, 1)); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             Assert.Equal(0, (int)rules.GetRulesValue(BundleObjectType.AVATAR, 1));
             Assert.Null(rules.GetRulesValue(BundleObjectType.AVATAR, 1, ValidationMessageType.EXCEPTION));
             Assert.Null(rules.GetRulesValue(BundleObjectType.AVATAR, 2));

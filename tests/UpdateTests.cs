@@ -118,6 +118,7 @@ namespace RaldaVio.SDK.Tests
 
         [Theory]
         [InlineData("0.4.9", true)]
+        [InlineData("0.4.10", true)]
         [InlineData("1.0", false)]
         public void ServerVersion_IsComparedWithTheSDKs(string serverVersion, bool isActual)
         {
