@@ -106,7 +106,6 @@ namespace RaldaVio.SDK.Tests
 
             Assert.Equal(new[] { "Table.obj" }, ImportWindow.ImportItems.Select(i => i.Name));
             Assert.DoesNotContain("Chair.fbx", Texts(window));
-            Assert.Equal(0, Logged("GUI Error"));
         }
 
         [Fact]

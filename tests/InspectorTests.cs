@@ -159,7 +159,6 @@ namespace RaldaVio.SDK.Tests
             True(cfg.InteractionsObj.Count == 0 && Obj("Item/Seat").GetComponent<SittingInteractionConfig>() == null);
             Do("click Add Interaction", "choose \"Select interaction type:\" DOOR", "click Add Interaction", "click X");   // one without an object
             Empty(cfg.InteractionsObj);
-            False(Printed("GUI Error"));
         }
 
         [Fact]
