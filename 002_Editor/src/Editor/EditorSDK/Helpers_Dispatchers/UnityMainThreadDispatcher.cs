@@ -42,7 +42,7 @@ namespace RaldaVio.SDK.EditorSDK.Helpers
             a();
             yield return null;
             _lock = false;
-        }
+        }        
 
         IEnumerator UnlockWrapper(IEnumerator routine)
         {
