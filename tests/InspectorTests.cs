@@ -34,7 +34,7 @@ namespace RaldaVio.SDK.Tests
         private const string Item = @"{'objects':[{'name':'Item','components':[{'type':'RaldaVio.SDK.BundleObject.BuildingItemConfig'},{'type':'Animator','controller':'c'}],
 'children':[{'name':'Door','rotation':[0,30,0],'components':[{'type':'MeshFilter','mesh':'q'},{'type':'MeshRenderer','materials':['u']},{'type':'BoxCollider'}],'children':[{'name':'Handle'}]},
 {'name':'Seat'},{'name':'Big','components':[{'type':'MeshFilter','mesh':'b'},{'type':'MeshRenderer','materials':['u']}]}]}],
-'meshes':{'q':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[0,1,2]},'b':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[BIG]}},
+'meshes':{'q':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[0,1,2],'asset':'Assets/m.fbx'},'b':{'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[BIG]}},
 'materials':{'u':{'shader':'Unlit/Color'}},'animators':{'c':{'clips':[{'name':'a','length':25}]}}}";
         private const string World = "{'objects':[{'name':'World','components':[{'type':'RaldaVio.SDK.BundleObject.WorldConfig'}]}]}";
 
@@ -128,9 +128,11 @@ namespace RaldaVio.SDK.Tests
         public void BuildingItem_SetsCategoryModeLod_AddsSelectsEditsAndRemovesInteractions()
         {
             Scene(Item);
+            ((ModelImporter)AssetImporter.GetAtPath("Assets/m.fbx")).isReadable = false;
             Do("select Item", "choose \"Inventory Category\" Houses", "choose \"Validation mode\" ENABLE_4K_TEXTURES", "click Simplified LOD object:", "pick \"LOD object: None\" Item/Big");
             var cfg = Obj("Item").GetComponent<BuildingItemConfig>();
             Equal((SDKInventoryCategory.Houses, BuildingItemValidationMode.ENABLE_4K_TEXTURES, null), (cfg.InventoryCategory, cfg.ValidationMode, cfg.LODObject));
+            True(((ModelImporter)AssetImporter.GetAtPath("Assets/m.fbx")).isReadable);   // the model is made readable
             True(Printed("Error: You can't use more then 1000 poligons for LOD object"));
 
             Contains("Please select interaction object first.", Do("click Interactions:", "click Add Interaction", "choose \"Select interaction type:\" DOOR", "click Add Interaction"));
@@ -221,6 +223,10 @@ namespace RaldaVio.SDK.Tests
             list[0].SelectObj(Obj("Item/Door"));
             list[1].SelectObj(Obj("Item/Seat"));
             Contains("Door Opening Type", Do("select Item/Door", "click Edit"));
+            UnityEngine.Object.DestroyImmediate(Obj("Item/Door").GetComponent<BoxCollider>());   // then a door mesh is to be chosen
+            Contains("[8] X", Do("choose \"Door Opening Type\" ROTATION"));
+            Do("click 5", "click 8");   // remove the door mesh, then the door handle
+            False(Printed("GUI Error"));
             Contains("Position: ", Do("select Item/Seat", "click Edit"));
             NotNull(Obj("Item/Seat/SittingPosition"));
         }

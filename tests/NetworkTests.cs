@@ -142,6 +142,10 @@ namespace RaldaVio.SDK.Tests
             refused.Stop();
             Pump(() => err != null, () => NetworkManager.CreateDeleteRequest($"http://127.0.0.1:{port}/avatars/api/Bundle?id=1", s => err = "ok", e => err = e ?? ""));
             Assert.NotEqual("ok", err);
+
+            err = null;
+            Pump(() => err != null, () => NetworkManager.CreateGetRequest($"http://127.0.0.1:{port}/avatars/api/Bundle/rules", s => err = "ok", e => err = e ?? "", null, null));
+            Assert.NotEqual("ok", err);
         }
 
         [Fact]

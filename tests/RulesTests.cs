@@ -76,6 +76,7 @@ namespace RaldaVio.SDK.Tests
             Assert.Equal(0, (int)rules.GetRulesValue(BundleObjectType.AVATAR, 1));
             Assert.Null(rules.GetRulesValue(BundleObjectType.AVATAR, 1, ValidationMessageType.EXCEPTION));
             Assert.Null(rules.GetRulesValue(BundleObjectType.AVATAR, 2));
+            Assert.Null((string)rules.GetRulesValue(BundleObjectType.AVATAR, 2));
             Assert.Null(rules.GetRulesValue(BundleObjectType.DORRANIX_WORLD, 1));
             Assert.True(new RulesValueByMessageType { Value = "True" });
             Assert.False(new RulesValueByMessageType { Value = "yes" });

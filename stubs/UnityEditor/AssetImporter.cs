@@ -37,9 +37,10 @@ namespace UnityEditor
             get { return AssetDatabase.ToFull(assetPath) + ".meta"; }
         }
 
+        // Takes a path relative to the project folder ("Assets/..."), as Unity does; a full path gives null.
         public static AssetImporter GetAtPath(string path)
         {
-            string assetPath = AssetDatabase.Normalize(path);
+            string assetPath = Path.IsPathRooted(path ?? "") ? null : AssetDatabase.Normalize(path);
             if (assetPath == null)
                 return null;
             string full = AssetDatabase.ToFull(assetPath);

@@ -10,6 +10,12 @@ namespace UnityEngine
         public void Render()
         {
         }
+
+        // The aspect follows the target again (the screen's 16:9 without one).
+        public void ResetAspect()
+        {
+            aspect = targetTexture != null ? (float)targetTexture.width / targetTexture.height : 16f / 9f;
+        }
     }
 
     public class Light : Behaviour

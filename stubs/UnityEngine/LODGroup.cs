@@ -27,7 +27,9 @@ namespace UnityEngine
 
         public void SetLODs(LOD[] lods)
         {
-            m_LODs = lods == null ? new LOD[0] : (LOD[])lods.Clone();
+            if (lods == null)
+                throw new System.ArgumentNullException(nameof(lods));
+            m_LODs = (LOD[])lods.Clone();
         }
 
         /// <summary>Fits the reference point and size to the LOD renderers' bounds, in local space.</summary>

@@ -261,6 +261,9 @@ namespace UnityEngine.StandIn
                 }
             }
 
+            // An OnGUI that returns with layout groups open is an error in Unity too (one that threw is reported as such).
+            if (!layout && pass.Stack.Count > 0 && !pass.Lines.Any(l => (l.Text ?? "").StartsWith("Exception: ")))
+                Debug.LogError("GUI Error: Invalid GUILayout state in view. Verify that all layout Begin/End calls match");
             while (pass.Stack.Count > 0)
                 EndGroup();
             pass.EnabledStack.Clear();

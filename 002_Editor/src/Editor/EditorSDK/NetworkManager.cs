@@ -37,10 +37,7 @@ namespace RaldaVio.SDK.Managers
                 {
                     if (www.isNetworkError || www.isHttpError)
                     {
-                        if (!string.IsNullOrEmpty(www.downloadHandler.text))
-                        {
-                            error?.Invoke(www.downloadHandler.text);
-                        }
+                        error?.Invoke(string.IsNullOrEmpty(www.downloadHandler.text) ? www.error : www.downloadHandler.text);
                     }
                     else
                     {
@@ -68,10 +65,7 @@ namespace RaldaVio.SDK.Managers
                 {
                     if (www.isNetworkError || www.isHttpError)
                     {
-                        if (!string.IsNullOrEmpty(www.downloadHandler.text))
-                        {
-                            error?.Invoke(www.downloadHandler.text);
-                        }
+                        error?.Invoke(string.IsNullOrEmpty(www.downloadHandler.text) ? www.error : www.downloadHandler.text);
                     }
                     else
                     {
@@ -105,10 +99,7 @@ namespace RaldaVio.SDK.Managers
             {
                 if (www.isNetworkError || www.isHttpError)
                 {
-                    if (!string.IsNullOrEmpty(www.downloadHandler.text))
-                    {
-                        error?.Invoke(www.downloadHandler.text);
-                    }
+                    error?.Invoke(string.IsNullOrEmpty(www.downloadHandler.text) ? www.error : www.downloadHandler.text);
                 }
                 else
                 {

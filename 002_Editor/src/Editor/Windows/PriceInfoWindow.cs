@@ -89,6 +89,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             }
 
             DrawMessage("Total", _calculatedPriceConfig.TotalPrice.ToString(), _messageTitleBg);
+            EditorGUILayout.EndVertical();
         }
 
         private void DrawMessage(string rule, string value, Texture2D backgroundTex)

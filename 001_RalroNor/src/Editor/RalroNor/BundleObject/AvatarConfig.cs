@@ -94,7 +94,7 @@ namespace RaldaVio.SDK.BundleObject
 
             foreach (FileInfo modelFile in modelFiles)
             {
-                string path = modelFile.FullName.Replace(Application.dataPath.Replace("/", "\\"), "Assets");
+                string path = modelFile.FullName.Replace("\\", "/").Replace(Application.dataPath, "Assets");
 
                 ModelImporter modelImport = (ModelImporter) AssetImporter.GetAtPath(path);
 

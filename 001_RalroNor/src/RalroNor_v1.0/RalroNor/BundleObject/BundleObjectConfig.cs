@@ -138,7 +138,7 @@ namespace RaldaVio.SDK.BundleObject
                 foreach (var modelName in modelNames)
                 {
                     if (string.IsNullOrEmpty(modelName)) continue;
-                    var modelPath = Application.dataPath.Replace("Assets", "") + modelName;
+                    var modelPath = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets")) + modelName;
                     if (!File.Exists(modelPath)) continue;
                     var modelFile = new FileInfo(modelPath);
                     if (modelFiles.Contains(modelFile)) continue;
@@ -147,7 +147,7 @@ namespace RaldaVio.SDK.BundleObject
             }
             else if (IsBundleContainsModels())
             {
-                string modelPath = Application.dataPath.Replace("Assets", "") + GetNameOfModels()[0];
+                string modelPath = Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets")) + GetNameOfModels()[0];
                 if (File.Exists(modelPath)) modelFiles.Add(new FileInfo(modelPath));
             }
 

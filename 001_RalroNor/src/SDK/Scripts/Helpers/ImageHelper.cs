@@ -19,7 +19,7 @@ namespace RaldaVio.SDK.Helpers
 				var alpha = c.a;
 				var alpha2 = 1 - c.a;
 				var aOut = alpha + alpha2 * bgC.a;
-				var cOut = (c * alpha + bgC * bgC.a * alpha2) / aOut;
+				var cOut = aOut > 0 ? (c * alpha + bgC * bgC.a * alpha2) / aOut : Color.clear;
 				cOut.a = aOut;
 				resultColors[i] = cOut;
 			}

@@ -37,24 +37,24 @@ namespace RaldaVio.SDK.Helpers
 		{
 			Value = value;
 			Suffix = SizeSuffixType.MB;
-			long Length = (long)value;
+			double Length = value;
 			for (int i = 0; i < ((int)Suffix); i++)
 			{
 				Length *= 1024;
 			}
-			this.Length = Length;
+			this.Length = (long)Length;
 		}
 		
 		public SizeConverterValue(float value, SizeSuffixType sizeSuffixType)
 		{
 			Value = value;
 			Suffix = sizeSuffixType;
-			long Length = (long)value;
+			double Length = value;
 			for (int i = 0; i < ((int)Suffix); i++)
 			{
 				Length *= 1024;
 			}
-			this.Length = Length;
+			this.Length = (long)Length;
 		}
 		
 		public SizeConverterValue(double value, long length, SizeSuffixType sizeSuffixType)

@@ -93,7 +93,7 @@ namespace RaldaVio.SDK.BundleObject
 
             foreach (FileInfo file in modelFiles)
             {
-                string path = file.FullName.Replace(Application.dataPath.Replace("/", "\\"), "Assets");
+                string path = file.FullName.Replace("\\", "/").Replace(Application.dataPath, "Assets");
                 var modelImporter = (ModelImporter) AssetImporter.GetAtPath(path);
                 if (modelImporter != null)
                 {
@@ -747,7 +747,7 @@ namespace RaldaVio.SDK.BundleObject
             else
             {
                 MeshRenderer[] lodRenderers = LODObject.GetComponents<MeshRenderer>();
-                if (lodRenderers.Length != 1)
+                if (lodRenderers.Length != 1 || LODObject.GetComponent<MeshFilter>() == null || LODObject.GetComponent<MeshFilter>().sharedMesh == null)
                 {
                     Debug.LogError("You need setup one mesh renderer and one material for LOD object");
                     LODObject = null;
@@ -846,6 +846,7 @@ namespace RaldaVio.SDK.BundleObject
                 DestroyImmediate(lodGroup);
             }
 
+            if (LODObject != null && _createdLods == null) SetupLodObject(LODObject);
             if (LODObject != null)
             {
                 _lodGroup = gameObject.AddComponent<LODGroup>();

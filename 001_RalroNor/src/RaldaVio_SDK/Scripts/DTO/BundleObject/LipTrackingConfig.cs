@@ -192,7 +192,7 @@ namespace RaldaVio.SDK.DTO.BundleObject
                     if(!IsInverseWeigh)
                         JawBone.localRotation = Quaternion.Euler( StartRotation);
                     else
-                        JawBone.localRotation = Quaternion.Euler(StartRotation + GetAngleByAxis);
+                        JawBone.localRotation = Quaternion.Euler(StartRotation + GetAngleDirection(RotateAxisJaw, Angle));
                     break;
             }
         }

@@ -40,10 +40,9 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
         
         private void OnModelInputFieldValueChange(string value)
         {
-            string tempVal = Regex.Match(value, @"(.{1})\s*$").ToString();
-            if (!IsValidateSymbol(tempVal))
+            if (!IsValidateSymbol(value))
             {
-                _modelInputField.text = _modelInputField.text.Remove(_modelInputField.text.Length-1);
+                _modelInputField.text = Regex.Replace(value, "[^a-zA-Z0-9 ]", "");
             }
         }
         

@@ -10,7 +10,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         public bool IsOpen = false;
 
-        public int GetWindowWidth => _window == null ? 0 : (int)_window.position.width;
+        public int GetWindowWidth => (int)position.width;
 
         public static Window Generate<T>(WindowType windowType, string title, bool utility,Vector2 maxSize, Vector2 minSize) where T : class
         {

@@ -343,7 +343,14 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 EditorGUI.BeginDisabledGroup(!LoginController.IsLoggedIn || !_canBuild);
                 var buildButtonRect = EditorGUILayout.BeginVertical(GUILayout.Height(30), GUILayout.Width(250));
                 GUILayout.FlexibleSpace();
-                if (_buildBtn.DrawButton(buildButtonRect)) return;
+                if (_buildBtn.DrawButton(buildButtonRect))
+                {
+                    EditorGUILayout.EndVertical();
+                    EditorGUI.EndDisabledGroup();
+                    EditorGUILayout.EndHorizontal();
+                    EditorGUILayout.EndVertical();
+                    return;
+                }
                 EditorGUILayout.EndVertical();
                 EditorGUI.EndDisabledGroup();
                 GUILayout.FlexibleSpace();
@@ -503,10 +510,10 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     GUILayout.Space(10);
                     EditorGUILayout.EndHorizontal();
                     GUILayout.Space(10);
-
-                    EditorGUILayout.EndVertical();
                 }
             }
+
+            EditorGUILayout.EndVertical();
         }
 
         #endregion
@@ -741,7 +748,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             foreach (var d in dep)
             {
-                FileInfo f = new FileInfo(Application.dataPath.Replace("Assets", "") + d);
+                FileInfo f = new FileInfo(Application.dataPath.Substring(0, Application.dataPath.LastIndexOf("Assets")) + d);
 
                 if (f.Extension == ".cs" || f.Name == "SSIcon.png" || f.Extension == ".dll")
                 {
@@ -814,6 +821,11 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         private void CreateAssetBundle(UnityEditor.AssetBundleBuild[] buildMap)
         {
             AssetBundleManifest manifest = BuildPipeline.BuildAssetBundles(BuildAndUploadHelper.PathToAssetBundleFolder, buildMap, BuildAssetBundleOptions.None, BuildTarget.StandaloneWindows64);
+            if (manifest == null)
+            {
+                Debug.LogError("Asset Bundle build failed!!");
+                return;
+            }
 
             CreateAssetBundleZip();
         }

@@ -341,6 +341,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
         private void LoadTabContentSuccess(string responce)
         {
+            _isContentLoading = false;
             ClearTab();
 
             List<AssetBundleDTO> list = JsonConvert.DeserializeObject<List<AssetBundleDTO>>(responce);
@@ -360,8 +361,6 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
             if (_content != null)
                 _contentCount = _content.Count;
-
-            _isContentLoading = false;
         }
 
         private void LoadTabContentError(string responce)
@@ -390,6 +389,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
         private void OnDeleteItemError(string responce)
         {
             Debug.LogError(responce);
+            LoadTabContent();
         }
     }
 }

@@ -260,7 +260,6 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
                 ClearDoor2DSettings();
             }
-            else
             {
                 EditorGUILayout.EndVertical();
 
@@ -386,7 +385,6 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
                 ClearDoorVRSettings();
             }
-            else
             {
                 EditorGUILayout.EndVertical();
 

@@ -55,7 +55,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                 EditorGUILayout.HelpBox("Change position and rotation object with sitting config for configure looking direction", MessageType.Info);
             }
 
-            EditorGUILayout.EndHorizontal();
+            EditorGUILayout.EndVertical();
         }
 
         public override void OnSceneEditorGUI()

@@ -40,6 +40,6 @@ namespace RaldaVio.SDK.DTO.Validation
                 return false;
             }
         }
-        public static implicit operator string(RulesValueByMessageType field) => field.Value;
+        public static implicit operator string(RulesValueByMessageType field) => field?.Value;
     }
 }

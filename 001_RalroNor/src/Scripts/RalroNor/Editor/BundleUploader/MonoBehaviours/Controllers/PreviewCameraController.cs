@@ -73,7 +73,9 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.PreviewCamera
             Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
             ReadCameraPixels(texture, width, height, 0);
 
-            return texture.EncodeToPNG();
+            byte[] png = texture.EncodeToPNG();
+            Destroy(texture);
+            return png;
         }
 
         private byte[] Render360(Vector3 position)
@@ -81,7 +83,6 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.PreviewCamera
             Vector3 startPosition = PreviewCamera.transform.position;
             Quaternion startRotation = PreviewCamera.transform.rotation;
             float startFieldOfView = PreviewCamera.fieldOfView;
-            float startAspect = PreviewCamera.aspect;
 
             PreviewCamera.transform.position = position;
             PreviewCamera.fieldOfView = 90f;
@@ -97,9 +98,11 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.PreviewCamera
             PreviewCamera.transform.position = startPosition;
             PreviewCamera.transform.rotation = startRotation;
             PreviewCamera.fieldOfView = startFieldOfView;
-            PreviewCamera.aspect = startAspect;
+            PreviewCamera.ResetAspect();
 
-            return texture.EncodeToPNG();
+            byte[] png = texture.EncodeToPNG();
+            Destroy(texture);
+            return png;
         }
 
         // Renders the camera into a render texture and copies it into the texture at destX.
@@ -118,6 +121,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.PreviewCamera
             PreviewCamera.targetTexture = previousTarget;
             RenderTexture.active = previousActive;
             renderTexture.Release();
+            Destroy(renderTexture);
         }
 
         #endregion

@@ -20,6 +20,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
         [SerializeField] private Dropdown _replaceItemDropdown;
 
         private List<UploadedWorld> _worlds = new List<UploadedWorld>();
+        private int _worldsRequest;
 
         public event Action<bool> OnReplaceStateShanged;
         public event Action<int> OnReplaceItemSelected;
@@ -63,7 +64,8 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
             SetWorlds(new List<UploadedWorld>());
 
             string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + BundleObjectType.DORRANIX_WORLD;
-            NetworkManager.CreateGetRequest(url, response => GetWorldsSuccess(response, blockchainType, worldSize), GetWorldsError);
+            int request = ++_worldsRequest;   // only the latest request's answer is listed
+            NetworkManager.CreateGetRequest(url, response => { if (request == _worldsRequest) GetWorldsSuccess(response, blockchainType, worldSize); }, GetWorldsError);
         }
 
         private void GetWorldsSuccess(string response, BlockchainType blockchainType, int worldSize)
