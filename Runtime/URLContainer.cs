@@ -13,8 +13,8 @@ namespace RaldaVio.SDK
         
         public const string ACTUAL_VERSION_SDK = "api/Version/Current";
         public const string LOGIN = "api/Account/login";
-        public const string GET_BUNLDE_INFO_LIST = "api/Bundle/GetBundleInfoList";
-        public const string GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE = "api/Bundle/GetBundleInfoListByContentType?type=";
+        public const string GET_BUNDLE_INFO_LIST = "api/Bundle/GetBundleInfoList";
+        public const string GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE = "api/Bundle/GetBundleInfoListByContentType?type=";
         public const string UPLOAD_BUNDLE = "api/Bundle";
         public const string UPLOAD_WORLD_BUNDLE = "api/Bundle/UploadAssetBundleWorld";
         public static readonly string BUNDLES_PREVIEW_LINK = Address("https://import.example/assetBundles/{0}.png");

@@ -92,7 +92,7 @@ namespace RaldaVio.SDK.Tests
         }
 
         private static JArray ListBuildingItems() =>
-            JArray.Parse(Get(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + "BUILDING_ITEM"));
+            JArray.Parse(Get(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE + "BUILDING_ITEM"));
 
         [Fact]
         public void GetsTheRules()

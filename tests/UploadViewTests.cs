@@ -172,7 +172,7 @@ namespace RaldaVio.SDK.Tests
             using (var client = new WebClient())
             {
                 client.Headers.Add("Authorization", DataController.GetToken);
-                return JArray.Parse(client.DownloadString(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + type));
+                return JArray.Parse(client.DownloadString(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE + type));
             }
         }
 

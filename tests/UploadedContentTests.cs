@@ -74,7 +74,7 @@ namespace RaldaVio.SDK.Tests
             var form = new WWWForm();
             form.AddBinaryData("file", Encoding.UTF8.GetBytes("bundle " + name));
             form.AddBinaryData("preview", new Texture2D(4, 4).EncodeToPNG());
-            string dto = JsonConvert.SerializeObject(new UploadedAssetBundleDTO { ContentType = type, Name = name, IsPublic = true, Author = DataController.GetAutor });
+            string dto = JsonConvert.SerializeObject(new UploadedAssetBundleDTO { ContentType = type, Name = name, IsPublic = true, Author = DataController.GetAuthor });
             string ok = null, err = null;
             MainLoop.StartCoroutine(null, NetworkManager.CreatePostRequest(
                 URLContainer.BASE_IMPORT_ADDRESS + URLContainer.UPLOAD_BUNDLE, s => ok = s, e => err = e, null, form, dto));
@@ -129,7 +129,7 @@ namespace RaldaVio.SDK.Tests
 
             Draw(window, "Delete");
 
-            Pump(() => Get(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + "AVATAR") == "[]");
+            Pump(() => Get(URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE + "AVATAR") == "[]");
             var screen = DrawUntil(window, s => s.Contains("There is nothing here!!"));
             Assert.Contains(screen, l => l.Contains("Avatars(0)"));
         }

@@ -6,7 +6,7 @@ namespace RaldaVio.SDK.CustomElement
     {
         #region Public Methods
 
-        public void DrawSlaiderField(ref float value, string label, float min, float max)
+        public void DrawSliderField(ref float value, string label, float min, float max)
         {
             value = EditorGUILayout.Slider(label, value, min, max);
         }

@@ -247,7 +247,7 @@ namespace RaldaVio.SDK.BundleObject
                         break;
                     case (int) AvatarValidationRulesType.TOTAL_CLOTH_VERTICLES:
                         value = GetComponentsInChildren<Cloth>(true)
-                            .Sum(clothVerticles => clothVerticles.vertices.Length);
+                            .Sum(cloth => cloth.vertices.Length);
                         break;
                     case (int) AvatarValidationRulesType.PHYSICS_COLLIDERS:
                         value = GetCountComponent<Collider>(true);
@@ -534,7 +534,7 @@ namespace RaldaVio.SDK.BundleObject
         public Vector3 PositionOffset;
         public Vector3 RotationOffset;
 
-        public void DrawGizmos(Transform bone, Vector4 frustrum)
+        public void DrawGizmos(Transform bone, Vector4 frustum)
         {
             if (!bone) return;
 
@@ -543,7 +543,7 @@ namespace RaldaVio.SDK.BundleObject
 
             Gizmos.color = Color.blue;
             Gizmos.matrix = Matrix4x4.TRS(position, rotation, Vector3.one);
-            Gizmos.DrawFrustum(Vector3.zero, frustrum.x, frustrum.y, frustrum.z, frustrum.w);
+            Gizmos.DrawFrustum(Vector3.zero, frustum.x, frustum.y, frustum.z, frustum.w);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace RaldaVio.SDK.BundleObject
         private LOD[] _createdLods;
 
         private const float LOD_PRICE_MODIFIER = 0.5f;
-        private const int LOD_POLIGONS_LIMIT = 1000;
+        private const int LOD_POLYGONS_LIMIT = 1000;
         private const float LOD_BOUNDS_BASE_VALUE = 0.4f;
         private const float LOD_BOUNDS_MULTIPLIER = 0.05f;
         private const float WARNING_ANIMATION_TIME = 20f;
@@ -475,7 +475,7 @@ namespace RaldaVio.SDK.BundleObject
 
         public bool CheckLongAnimations()
         {
-            float maxAnimationLenght = 0;
+            float maxAnimationLength = 0;
 
             var animators = GetComponentsInChildren<Animator>(true).ToList();
 
@@ -490,14 +490,14 @@ namespace RaldaVio.SDK.BundleObject
                 
                     var length = animationClips[j].length;
 
-                    if (maxAnimationLenght < length)
+                    if (maxAnimationLength < length)
                     {
-                        maxAnimationLenght = length;
+                        maxAnimationLength = length;
                     }
                 }
             }
 
-            return maxAnimationLenght >= WARNING_ANIMATION_TIME;
+            return maxAnimationLength >= WARNING_ANIMATION_TIME;
         }
 
         private float ParsePrice(string price, BuildingItemValidationMode validationMode)
@@ -756,9 +756,9 @@ namespace RaldaVio.SDK.BundleObject
                 {
                     MeshFilter meshFilter = LODObject.GetComponent<MeshFilter>();
                     int trisCount = meshFilter.sharedMesh.triangles.Length / 3;
-                    if (trisCount > LOD_POLIGONS_LIMIT)
+                    if (trisCount > LOD_POLYGONS_LIMIT)
                     {
-                        Debug.LogError($"You can't use more then {LOD_POLIGONS_LIMIT} poligons for LOD object");
+                        Debug.LogError($"You can't use more then {LOD_POLYGONS_LIMIT} poligons for LOD object");
                         LODObject = null;
                     }
                     else

@@ -17,13 +17,13 @@ namespace RaldaVio.SDK.Helpers
 		{
 			string selectedRuleType = ruleType.ToString();
 			string [] arr = selectedRuleType.ToLower().Replace("_", " ").Split(' ');
-			string resultr = string.Empty;
+			string result = string.Empty;
 			foreach (string item in arr)
 			{
-				resultr += (char.ToUpper(item[0]) + item.Remove(0, 1));
+				result += (char.ToUpper(item[0]) + item.Remove(0, 1));
 			}
-			resultr += " Count Info";
-			return resultr;
+			result += " Count Info";
+			return result;
 		}
 		
 		public static List<string> ToListString(this Enum ruleType)

@@ -111,11 +111,11 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
 
             if (GUI.changed)
             {
-                CkeckAvatar();
+                CheckAvatar();
             }
         }
 
-        private void CkeckAvatar()
+        private void CheckAvatar()
         {
             DetectAttributes();
             _target.DetectModelGeneralInfo();
@@ -187,7 +187,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                             EditorGUILayout.BeginVertical("Box");
                             GUIHelper.DrawOpenButton("Visualise:", ref _target.LipSync.IsVisualise, EditorStyles.miniBoldLabel);
                             if (_target.LipSync.IsVisualise)
-                                _lipTrackingVisualiseValue.DrawSlaiderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
+                                _lipTrackingVisualiseValue.DrawSliderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
                             EditorGUILayout.EndHorizontal();
                         }
                         break;
@@ -216,7 +216,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                             AxisType axi = (AxisType)EditorGUILayout.EnumPopup("Rotate Jaw bone Axis", _target.LipSync.RotateAxisJaw);
                             if (axi != _target.LipSync.RotateAxisJaw) _target.LipSync.JawBone.localRotation = Quaternion.Euler(_target.LipSync.StartRotation);
                             _target.LipSync.RotateAxisJaw = axi;
-                            _lipTrackingAngleValue.DrawSlaiderField(ref _target.LipSync.Angle, "Jaw bone Angle", 0.0f, 180.0f);
+                            _lipTrackingAngleValue.DrawSliderField(ref _target.LipSync.Angle, "Jaw bone Angle", 0.0f, 180.0f);
                             _target.LipSync.IsInverseWeigh = EditorGUILayout.Toggle("Is Inverse Weigh", _target.LipSync.IsInverseWeigh);
 
                             GUILayout.Space(5);
@@ -224,7 +224,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                             GUIHelper.DrawOpenButton("Visualise:", ref _target.LipSync.IsVisualise, EditorStyles.miniBoldLabel);
                             if (_target.LipSync.IsVisualise)
                             {
-                                _lipTrackingVisualiseValue.DrawSlaiderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
+                                _lipTrackingVisualiseValue.DrawSliderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
                                 EditorGUILayout.HelpBox("0 - mouth is closed, 100 - mouth is opened", MessageType.Info);
                             }
                             EditorGUILayout.EndHorizontal();
@@ -354,7 +354,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
 
             AttributesContainer attributeValue = _target.Attributes;
 
-            for (int i = 1; i < 7; i++) attributeValue.SetAttributeValyeById(i - 1, GetAttributeValueByType((AvatarAttributeType)i));
+            for (int i = 1; i < 7; i++) attributeValue.SetAttributeValueById(i - 1, GetAttributeValueByType((AvatarAttributeType)i));
         }
         private bool GetAttributeValueByType(AvatarAttributeType attributeType)
         {
@@ -363,7 +363,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                 case AvatarAttributeType.CUSTOM_ANIMATION:
                     return _target.CustomAnimation.IsHaveAnimationClips;
                 case AvatarAttributeType.DYNAMIC_BONES:
-                    return IsHaveDynammmicBonesComponents();
+                    return IsHaveDynamicBonesComponents();
                 case AvatarAttributeType.LIP_TRACKING:
                     return _target.LipSync.IsEnable;
                 case AvatarAttributeType.FINGER_TRACKING:
@@ -375,7 +375,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             }
             return false;
         }
-        public bool IsHaveDynammmicBonesComponents()
+        public bool IsHaveDynamicBonesComponents()
         {
             try
             {

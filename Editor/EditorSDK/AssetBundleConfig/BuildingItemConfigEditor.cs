@@ -70,7 +70,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
 
             if (GUI.changed) 
             {
-                CkeckBuildingItem();
+                CheckBuildingItem();
             }
         }
 
@@ -109,7 +109,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
         /// <summary>
         /// Called when are anything changed.
         /// </summary>
-        private void CkeckBuildingItem()
+        private void CheckBuildingItem()
         {
             _target.DetectModelGeneralInfo();
         }

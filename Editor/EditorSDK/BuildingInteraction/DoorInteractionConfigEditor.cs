@@ -15,7 +15,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
         private CustomSliderField _doorRotationAngleValue = null;
 
-        private CustomSliderField _VROfftet = null;
+        private CustomSliderField _VROffset = null;
         private CustomSliderField _VROpenAngle = null;
         private CustomSliderField _VRCloseAngle = null;
         private CustomSliderField _VRDoorOffset = null;
@@ -28,7 +28,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
             _doorRotationAngleValue = new CustomSliderField();
 
-            _VROfftet = new CustomSliderField();
+            _VROffset = new CustomSliderField();
             _VROpenAngle = new CustomSliderField();
             _VRCloseAngle = new CustomSliderField();
             _VRDoorOffset = new CustomSliderField();
@@ -120,7 +120,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                             {
                                 _interactionConfig.IsVisualiseVRMode = false;
 
-                                _doorRotationAngleValue.DrawSlaiderField(ref _interactionConfig.Angle, "Door Rotation Angle", 0, 360);
+                                _doorRotationAngleValue.DrawSliderField(ref _interactionConfig.Angle, "Door Rotation Angle", 0, 360);
 
                                 GUILayout.Space(10);
 
@@ -171,23 +171,23 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                             {
                                 _interactionConfig.IsVisualise2DMode = false;
 
-                                _VROfftet.DrawSlaiderField(ref _interactionConfig.Offset, "Offset", 0, 360);
+                                _VROffset.DrawSliderField(ref _interactionConfig.Offset, "Offset", 0, 360);
 
                                 GUILayout.Space(5);
 
-                                _VROpenAngle.DrawSlaiderField(ref _interactionConfig.OpenAngle, "OpenAngle", 0, 360);
+                                _VROpenAngle.DrawSliderField(ref _interactionConfig.OpenAngle, "OpenAngle", 0, 360);
 
                                 GUILayout.Space(5);
 
-                                _VRCloseAngle.DrawSlaiderField(ref _interactionConfig.CloseAngle, "CloseAngle", 0, 1);
+                                _VRCloseAngle.DrawSliderField(ref _interactionConfig.CloseAngle, "CloseAngle", 0, 1);
 
                                 GUILayout.Space(5);
 
-                                _VRDoorOffset.DrawSlaiderField(ref _interactionConfig.DoorOffset, "DoorOffset", 0, 360);
+                                _VRDoorOffset.DrawSliderField(ref _interactionConfig.DoorOffset, "DoorOffset", 0, 360);
 
                                 GUILayout.Space(5);
 
-                                _VRVisualise.DrawSlaiderField(ref _interactionConfig.Visualise, "Visualise", 0, 1);
+                                _VRVisualise.DrawSliderField(ref _interactionConfig.Visualise, "Visualise", 0, 1);
                             }
 
                             EditorGUILayout.EndHorizontal();

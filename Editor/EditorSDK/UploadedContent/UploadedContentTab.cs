@@ -18,7 +18,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
         private BundleObjectType _tabType;
         private Texture2D _contentBg;
-        private Texture2D _devideLineBg;
+        private Texture2D _dividerLineBg;
 
         private Texture2D _openContentTab;
         private Texture2D _closeContentTab;
@@ -48,7 +48,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
         {
             _contentBg = GUIHelper.GetTextureWithColor(new Color32(64, 69, 74, 255));
 
-            _devideLineBg = GUIHelper.GetTextureWithColor(Color.white);
+            _dividerLineBg = GUIHelper.GetTextureWithColor(Color.white);
 
             _sourceSansPro_Regular = (Font)EditorGUIUtility.Load(@"Fonts/SourceSansPro-Regular.ttf");
 
@@ -271,7 +271,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
                             {
                                 EditorGUILayout.BeginHorizontal(GUILayout.Height(2), GUILayout.ExpandWidth(true));
                                 var rect = EditorGUILayout.BeginVertical();
-                                GUI.DrawTexture(rect, _devideLineBg);
+                                GUI.DrawTexture(rect, _dividerLineBg);
                                 GUILayout.FlexibleSpace();
                                 EditorGUILayout.EndVertical();
                                 GUILayout.Space(10);
@@ -335,16 +335,16 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
             _isContentLoading = true;
 
-            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + _tabType.ToString().ToUpper();
+            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE + _tabType.ToString().ToUpper();
             NetworkManager.CreateGetRequest(url, LoadTabContentSuccess, LoadTabContentError);
         }
 
-        private void LoadTabContentSuccess(string responce)
+        private void LoadTabContentSuccess(string response)
         {
             _isContentLoading = false;
             ClearTab();
 
-            List<AssetBundleDTO> list = JsonConvert.DeserializeObject<List<AssetBundleDTO>>(responce);
+            List<AssetBundleDTO> list = JsonConvert.DeserializeObject<List<AssetBundleDTO>>(response);
             if (list != null)
             {
                 foreach (var item in list)
@@ -363,9 +363,9 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
                 _contentCount = _content.Count;
         }
 
-        private void LoadTabContentError(string responce)
+        private void LoadTabContentError(string response)
         {
-            Debug.LogWarning("Can`t get uploaded content from this data [" + responce + "]");
+            Debug.LogWarning("Can`t get uploaded content from this data [" + response + "]");
 
             ClearTab();
             _isContentLoading = false;
@@ -381,14 +381,14 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             NetworkManager.CreateDeleteRequest(url, OnDeleteItemSuccess, OnDeleteItemError);
         }
 
-        private void OnDeleteItemSuccess(string responce)
+        private void OnDeleteItemSuccess(string response)
         {
             LoadTabContent();
         }
 
-        private void OnDeleteItemError(string responce)
+        private void OnDeleteItemError(string response)
         {
-            Debug.LogError(responce);
+            Debug.LogError(response);
             LoadTabContent();
         }
     }

@@ -136,16 +136,16 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             EditorGUILayout.BeginVertical(GUILayout.Height(110), GUILayout.Width(110));
             GUILayout.FlexibleSpace();
 
-            var makeBtcRect = EditorGUILayout.BeginVertical(GUILayout.Width(100), GUILayout.Height(30), GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true));
+            var makeBtnRect = EditorGUILayout.BeginVertical(GUILayout.Width(100), GUILayout.Height(30), GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true));
             GUILayout.FlexibleSpace();
-            _publicPrivateBtn.DrawButton(makeBtcRect, new GUIContent("Make " + (!_item.isPublic ? "Public" : "Private"), "This feature will be available soon"));
+            _publicPrivateBtn.DrawButton(makeBtnRect, new GUIContent("Make " + (!_item.isPublic ? "Public" : "Private"), "This feature will be available soon"));
             GUILayout.FlexibleSpace();
             EditorGUILayout.EndVertical();
 
             GUILayout.Space(5);
-            var deleteBtcRect = EditorGUILayout.BeginVertical(GUILayout.Width(100), GUILayout.Height(30), GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true));
+            var deleteBtnRect = EditorGUILayout.BeginVertical(GUILayout.Width(100), GUILayout.Height(30), GUILayout.ExpandHeight(true), GUILayout.ExpandWidth(true));
             GUILayout.FlexibleSpace();
-            _deleteBtn.DrawButton(deleteBtcRect);
+            _deleteBtn.DrawButton(deleteBtnRect);
             GUILayout.FlexibleSpace();
             EditorGUILayout.EndVertical();
 
@@ -182,9 +182,9 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
             _previewRef = preview;
         }
 
-        private void LoadPreviewError(string responce)
+        private void LoadPreviewError(string response)
         {
-            Debug.LogError("Can't load preview " + responce);
+            Debug.LogError("Can't load preview " + response);
         }
     }
 }

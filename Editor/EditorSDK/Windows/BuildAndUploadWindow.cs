@@ -626,7 +626,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         private void TryBuildAssetBundle()
         {
-            if (!IsWindowsSupportIsInstalled()) return;
+            if (!IsWindowsSupportInstalled()) return;
 
             _canBuild = _validator.CanBuild();
             if (!_canBuild)
@@ -665,7 +665,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             _priceInfoWindow.SetupPricingData(config.CalculatedPriceConfig);
         }
 
-        private bool IsWindowsSupportIsInstalled()
+        private bool IsWindowsSupportInstalled()
         {
             var moduleManager = System.Type.GetType("UnityEditor.Modules.ModuleManager,UnityEditor.dll");
             var isPlatformSupportLoaded = moduleManager.GetMethod("IsPlatformSupportLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);

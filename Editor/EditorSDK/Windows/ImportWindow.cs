@@ -22,7 +22,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         private ImportView _avatarImportView;
         private ImportView _buildingItemImportView;
-        private ImportView _InventoryObjectImportView;
+        private ImportView _inventoryObjectImportView;
         private ImportView _dorranixWorldImportView;
         private bool _isMouseEnterToMainView = false;
         private bool _isMouseOverAnyImportView = false;
@@ -65,17 +65,17 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             _avatarImportView = new ImportView(BundleObjectType.AVATAR, normalViewBG, hoverViewBG);
             _buildingItemImportView = new ImportView(BundleObjectType.BUILDING_ITEM, normalViewBG, hoverViewBG);
-            _InventoryObjectImportView = new ImportView(BundleObjectType.INVENTORY_OBJECT, normalViewBG, hoverViewBG);
+            _inventoryObjectImportView = new ImportView(BundleObjectType.INVENTORY_OBJECT, normalViewBG, hoverViewBG);
             _dorranixWorldImportView = new ImportView(BundleObjectType.DORRANIX_WORLD, normalViewBG, hoverViewBG);
 
             _avatarImportView.OnDroppedFiles += DroppedFiles;
             _buildingItemImportView.OnDroppedFiles += DroppedFiles;
-            _InventoryObjectImportView.OnDroppedFiles += DroppedFiles;
+            _inventoryObjectImportView.OnDroppedFiles += DroppedFiles;
             _dorranixWorldImportView.OnDroppedFiles += DroppedFiles;
 
             _avatarImportView.OnMouseOver += ImportViewMouseOver;
             _buildingItemImportView.OnMouseOver += ImportViewMouseOver;
-            _InventoryObjectImportView.OnMouseOver += ImportViewMouseOver;
+            _inventoryObjectImportView.OnMouseOver += ImportViewMouseOver;
             _dorranixWorldImportView.OnMouseOver += ImportViewMouseOver;
 
             _isMouseEnterToMainView = false;
@@ -179,7 +179,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     EditorGUILayout.EndHorizontal();
                     GUILayout.Space(20);
                     EditorGUILayout.BeginHorizontal();
-                    _InventoryObjectImportView.DrawImportView();
+                    _inventoryObjectImportView.DrawImportView();
                     GUILayout.Space(20);
                     _dorranixWorldImportView.DrawImportView();
                     EditorGUILayout.EndHorizontal();

@@ -29,8 +29,8 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 case WindowType.IMPORT:
                 case WindowType.BUILDING_INTERACTION:
 
-                    var uintyWindowType = (windowType == WindowType.IMPORT ? UnityEditorWindowType.ANIMATION : UnityEditorWindowType.INSPECTOR);
-                    var windows = WindowGenerator.GetUintyEditorWindow(uintyWindowType);
+                    var unityWindowType = (windowType == WindowType.IMPORT ? UnityEditorWindowType.ANIMATION : UnityEditorWindowType.INSPECTOR);
+                    var windows = WindowGenerator.GetUnityEditorWindow(unityWindowType);
 
                     if (windows != null)
                     {
@@ -50,7 +50,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         public virtual void OnEnable()
         {
-            WindowGenerator.OnSwitchPlayMode += SwitchplayModeState;
+            WindowGenerator.OnSwitchPlayMode += SwitchPlayModeState;
         }
 
         public virtual void OnDisable()
@@ -70,7 +70,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         public virtual void OnDestroy()
         {
-            WindowGenerator.OnSwitchPlayMode -= SwitchplayModeState;
+            WindowGenerator.OnSwitchPlayMode -= SwitchPlayModeState;
         }
 
         public virtual void OnInspectorUpdate()
@@ -113,7 +113,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             Close();
         }
 
-        public virtual void SwitchplayModeState(PlayModeStateChange stateType)
+        public virtual void SwitchPlayModeState(PlayModeStateChange stateType)
         {
             switch (stateType)
             {

@@ -120,7 +120,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         private static void ChangeStateGameWindow(bool maximized)
         {
-            var editorWindow = GetUintyEditorWindow(UnityEditorWindowType.GAME);
+            var editorWindow = GetUnityEditorWindow(UnityEditorWindowType.GAME);
 
             if (editorWindow == null)
                 return;
@@ -172,7 +172,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         #region Getter
 
-        public static EditorWindow GetUintyEditorWindow(UnityEditorWindowType windowType)
+        public static EditorWindow GetUnityEditorWindow(UnityEditorWindowType windowType)
         {
             var wnds = Resources.FindObjectsOfTypeAll(typeof(EditorWindow));
 

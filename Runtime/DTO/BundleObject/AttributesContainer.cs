@@ -17,7 +17,7 @@ namespace RaldaVio.SDK.DTO.BundleObject
             if (Container == null || Container.Count <= 0 || id < 0 || Container.Count <= id) return null;
             return Container[id];
         }
-        public void SetAttributeValyeById(int id, bool value)
+        public void SetAttributeValueById(int id, bool value)
         {
             AttributeDTO attr = GetAttributeById(id);
             if(attr == null) return;

@@ -22,7 +22,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
 
         public static string GetWallet { get { return User?.OpenSeaWallet; } }
         public static string GetToken { get { return User?.Token; } }
-        public static string GetAutor { get { return User?.NickName; } }
+        public static string GetAuthor { get { return User?.NickName; } }
         public static UserInfoDTO User { get { return JsonConvert.DeserializeObject<UserInfoDTO>(LoadUserInfo()); } }        
         public static VersionSDK CurrentVersionSDK { get { return new VersionSDK(CURRENT_VERSION_SDK); } }
         static string LoadUserInfo()

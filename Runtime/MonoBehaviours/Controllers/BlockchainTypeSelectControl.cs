@@ -54,7 +54,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
             gameObject.SetActive(enable);
         }
 
-        public void SetInteractibleState(bool isInteractable)
+        public void SetInteractableState(bool isInteractable)
         {
             _blockchainDropdown.interactable = isInteractable;
         }

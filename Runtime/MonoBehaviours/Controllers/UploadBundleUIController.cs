@@ -195,7 +195,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
             BlockchainTypeSelector.OnSelect += BlockchainTypeIsChanged;
             TokenSizeUiSelector.OnSelect += TokenSizeIsChanged;
-            ReplaceItemSelector.OnReplaceStateShanged += ReplacedStateIsChanged;
+            ReplaceItemSelector.OnReplaceStateChanged += ReplacedStateIsChanged;
             ReplaceItemSelector.OnReplaceItemSelected += OnReplaceItemChanged;
         }
 
@@ -212,7 +212,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
             BlockchainTypeSelector.OnSelect -= BlockchainTypeIsChanged;
             TokenSizeUiSelector.OnSelect -= TokenSizeIsChanged;
-            ReplaceItemSelector.OnReplaceStateShanged -= ReplacedStateIsChanged;
+            ReplaceItemSelector.OnReplaceStateChanged -= ReplacedStateIsChanged;
             ReplaceItemSelector.OnReplaceItemSelected -= OnReplaceItemChanged;
         }
 
@@ -339,7 +339,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
             assetBundleDTO.Name = _modelNameInputField.text;
             assetBundleDTO.Description = _modelDescriptionInputField.text;
             assetBundleDTO.IsPublic = _isPublicToggle.isOn;
-            assetBundleDTO.Author = DataController.GetAutor; // Set User Name
+            assetBundleDTO.Author = DataController.GetAuthor; // Set User Name
 
             if (UploadControllerRef != null) UploadControllerRef.UploadBundle(assetBundleDTO, BuildAndUploadHelper.PathToBundle, PreviewCameraRef.PreviewData, PreviewCameraRef.Preview360Data);
         }
@@ -403,8 +403,8 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
             _isReplacedStateActive = isActive;
 
             _reloadBlockchainTypesBtn.interactable = !isActive;
-            BlockchainTypeSelector.SetInteractibleState(!isActive);
-            TokenSizeUiSelector.SetInteractibleState(!isActive);
+            BlockchainTypeSelector.SetInteractableState(!isActive);
+            TokenSizeUiSelector.SetInteractableState(!isActive);
 
             if (isActive) ReplaceItemSelector.Init(SelectedBlockchainType, SelectedWorldSize);
         }

@@ -22,7 +22,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
         private List<UploadedWorld> _worlds = new List<UploadedWorld>();
         private int _worldsRequest;
 
-        public event Action<bool> OnReplaceStateShanged;
+        public event Action<bool> OnReplaceStateChanged;
         public event Action<int> OnReplaceItemSelected;
 
         /// <summary>One row of the uploaded worlds list (GetBundleInfoListByContentType).</summary>
@@ -63,7 +63,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
         {
             SetWorlds(new List<UploadedWorld>());
 
-            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNLDE_INFO_LIST_BY_CONTENT_TYPE + BundleObjectType.DORRANIX_WORLD;
+            string url = URLContainer.BASE_IMPORT_ADDRESS + URLContainer.GET_BUNDLE_INFO_LIST_BY_CONTENT_TYPE + BundleObjectType.DORRANIX_WORLD;
             int request = ++_worldsRequest;   // only the latest request's answer is listed
             NetworkManager.CreateGetRequest(url, response => { if (request == _worldsRequest) GetWorldsSuccess(response, blockchainType, worldSize); }, GetWorldsError);
         }
@@ -104,7 +104,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
         {
             if (!isOn) SetWorlds(new List<UploadedWorld>());
 
-            OnReplaceStateShanged?.Invoke(isOn);
+            OnReplaceStateChanged?.Invoke(isOn);
         }
 
         private void OnDropdownValueChanged(int index)

@@ -59,7 +59,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers.TokenSize
             gameObject.SetActive(enable);
         }
 
-        public void SetInteractibleState(bool isInteractable)
+        public void SetInteractableState(bool isInteractable)
         {
             _tokenSizeDropdown.interactable = isInteractable;
         }
