@@ -25,12 +25,12 @@ namespace RaldaVio.SDK
 			switch (BlockchainType)
 			{
 				case BlockchainType.Ethereum:
-					EtheriumWorldType ourEnum = EtheriumWorldType.NONE;
+					EtheriumWorldType ethereum = EtheriumWorldType.NONE;
 					if (int.TryParse(size, out intSize))
 					{
-						ourEnum = (EtheriumWorldType) intSize;
+						ethereum = (EtheriumWorldType) intSize;
 					}
-					result = ourEnum.ToString();
+					result = ethereum.ToString();
 					break;
 				case BlockchainType.Solana:
 					SolanaWorldType solana = SolanaWorldType.NONE;
@@ -55,9 +55,7 @@ namespace RaldaVio.SDK
 				return toReturn;
 			}
 
-			if (Enum.TryParse(result, out toReturn))
-			{
-			}
+			Enum.TryParse(result, out toReturn);
 			return toReturn;
 		}
 	}

@@ -42,10 +42,6 @@ namespace RaldaVio.SDK.BundleObject
 
         public override void PrepareComponentsForBuild()
         {
-            if (LipSync != null)
-            {
-            }
-
             if (EyeTracking != null)
             {
                 if (EyeTracking.TrackingType == EyeTrackingType.VIVE_SRANIPAL ||
@@ -116,7 +112,7 @@ namespace RaldaVio.SDK.BundleObject
             ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>(true);
             TrailRenderer[] trailRenderers = GetComponentsInChildren<TrailRenderer>(true);
 
-            for (int ruleTypeIndex = 1; ruleTypeIndex <= 29; ruleTypeIndex++)
+            for (int ruleTypeIndex = 1; ruleTypeIndex <= (int) AvatarValidationRulesType.MAX; ruleTypeIndex++)
             {
                 object value = 0;
 
@@ -270,16 +266,16 @@ namespace RaldaVio.SDK.BundleObject
                         value = GetCountComponent<SpringJoint>(true);
                         break;
                     case (int) AvatarValidationRulesType.PARTICLE_BOUNDS:
-                        float maxNumber = 0;
+                        float maxExtent = 0;
                         foreach (ParticleSystem particleSystem in particleSystems)
                         {
                             Vector3 extents = particleSystem.GetComponent<Renderer>().bounds.extents;
-                            if (extents.x > maxNumber) maxNumber = extents.x;
-                            if (extents.y > maxNumber) maxNumber = extents.y;
-                            if (extents.z > maxNumber) maxNumber = extents.z;
+                            if (extents.x > maxExtent) maxExtent = extents.x;
+                            if (extents.y > maxExtent) maxExtent = extents.y;
+                            if (extents.z > maxExtent) maxExtent = extents.z;
                         }
 
-                        value = Mathf.Ceil(maxNumber);
+                        value = Mathf.Ceil(maxExtent);
                         break;
                     case (int) AvatarValidationRulesType.TRAIL_RENDERERS_WIDTH:
                         float maxWidth = 0;
@@ -373,7 +369,8 @@ namespace RaldaVio.SDK.BundleObject
 
             if (hasMeshOrSkinnedMesh == false)
             {
-                Debug.LogError("Your Avatar is needed to have at least one mesh! Now it counts " + 0);
+                Debug.LogError("Your Avatar is needed to have at least one mesh! Now it counts 0");
+
                 return false;
             }
 
@@ -389,7 +386,7 @@ namespace RaldaVio.SDK.BundleObject
 
             Type typeOfValue = rules.GetValueType(BundleType);
             string value = GeneralInfo.GetInfoByRuleType(rules.Type, BundleType);
-            RulesValueByMessageType exceptionValue =
+            RulesValueByMessageType errorValue =
                 rules.GetValueByType(ValidationMessageType.ERROR);
             RulesValueByMessageType warningValue =
                 rules.GetValueByType(ValidationMessageType.EXCEPTION);
@@ -429,14 +426,14 @@ namespace RaldaVio.SDK.BundleObject
                             messageData.Title = rulesName + " count info";
                             messageData.Message = rulesName + " count are OK";
                         }
-                        else if (intValue >= (int) warningValue && intValue < (int) exceptionValue)
+                        else if (intValue >= (int) warningValue && intValue < (int) errorValue)
                         {
                             messageData.MsgType = ValidationMessageType.EXCEPTION;
                             messageData.Title = rulesName + " count exception";
                             messageData.Message = rulesName + " count are good. Your model use " + value + " " +
                                                   rulesName + ". Excellent value - " + goodValue;
                         }
-                        else if (intValue >= (int) exceptionValue)
+                        else if (intValue >= (int) errorValue)
                         {
                             messageData.MsgType = ValidationMessageType.ERROR;
                             messageData.Title = rulesName + " count error";
@@ -504,7 +501,7 @@ namespace RaldaVio.SDK.BundleObject
                     messageData.Message = rulesName + " are good. Your model's " + rulesName + " is " + value +
                                           ". Excellent value - " + goodValue;
                 }
-                else if (boolVal == true && (bool) exceptionValue == true)
+                else if (boolVal == true && (bool) errorValue == true)
                 {
                     messageData.MsgType = ValidationMessageType.ERROR;
                     messageData.Title = rulesName + " error";

@@ -60,8 +60,7 @@ namespace RaldaVio.SDK.BundleObject
                 ValidationMode = ValidationMode
             };
 
-            string jsonData = JsonConvert.SerializeObject(additionalData);
-            return jsonData;
+            return JsonConvert.SerializeObject(additionalData);
         }
 
         public override UploadedAssetBundleDTO GetAssetBundleDTO()
@@ -108,7 +107,7 @@ namespace RaldaVio.SDK.BundleObject
 
         public override void GenerateModelInfo()
         {
-            for (int ruleIndex = 1; ruleIndex <= 12; ruleIndex++)
+            for (int ruleIndex = 1; ruleIndex <= (int) BuildingItemValidationRulesType.MAX; ruleIndex++)
             {
                 var rule = (BuildingItemValidationRulesType) ruleIndex;
                 object value = 0;
@@ -252,19 +251,19 @@ namespace RaldaVio.SDK.BundleObject
 
             if (GetComponentsInChildren<Renderer>().Length == 0)
             {
-                Debug.LogError($"Your Building item is needed to have at least one renderer! Now it counts {0.ToString()}");
+                Debug.LogError("Your Building item is needed to have at least one renderer! Now it counts 0");
                 return false;
             }
             
             if (GetComponentsInChildren<Collider>().Length == 0)
             {
-                Debug.LogError($"Your Building item is needed to have at least one collider! Now it counts {0.ToString()}");
+                Debug.LogError("Your Building item is needed to have at least one collider! Now it counts 0");
                 return false;
             }
 
             if (IsHaveMeshOnBundle() == false)
             {
-                Debug.LogError($"Your Building item is needed to have at least one mesh! Now it counts {0.ToString()}");
+                Debug.LogError("Your Building item is needed to have at least one mesh! Now it counts 0");
                 return false;
             }
             
@@ -278,9 +277,9 @@ namespace RaldaVio.SDK.BundleObject
                     return false;
                 }
 
-                foreach (var gameObject in gameObjectWithComponents)
+                foreach (var checkedObject in gameObjectWithComponents)
                 {
-                    if (meshCollider.gameObject.Equals(gameObject))
+                    if (meshCollider.gameObject.Equals(checkedObject))
                     {
                         Debug.LogError($"You are using more then one mesh collider on GameObject with name: \"{meshCollider.name}\". You can use only one mesh collider on the save GameObject");
                         return false;
@@ -321,7 +320,6 @@ namespace RaldaVio.SDK.BundleObject
 
             var validationMessage = new ValidationMessage();
             var rulesType = rules.GetRulesType<BuildingItemValidationRulesType>();
-            ValidationRulesTypeHelper.GetRuleValueType(rulesType);
             string currentRuleValueAlias = ValidationRulesTypeHelper.ToAlias(rulesType);
 
             var currentRuleValueType = rules.GetValueType(BundleType);
@@ -458,7 +456,7 @@ namespace RaldaVio.SDK.BundleObject
         {
             if(IsEmptyInteractions() || selectedObject == null) return false;
             var result = InteractionsObj.Find(x => x.InteractionObj == selectedObject.gameObject);
-            return result == null ? false : true;
+            return result != null;
         }
 
         public bool IsAllInteractionSetupDone()
@@ -561,8 +559,7 @@ namespace RaldaVio.SDK.BundleObject
             foreach (var priceParameter in itemPriceConfig.PriceParameters)
             {
                 string value = GeneralInfo.GetInfoByRuleType((int) priceParameter.ParameterType, BundleObjectType.BUILDING_ITEM);
-                bool result = float.TryParse(value, out float floatValue);
-                if (!result)
+                if (!float.TryParse(value, out float floatValue))
                 {
                     continue;
                 }
@@ -574,11 +571,11 @@ namespace RaldaVio.SDK.BundleObject
                 switch (priceParameter.ParameterType)
                 {
                     case BuildingItemValidationRulesType.NUMBER_OF_PASSES:
-                        int passRuleValueWarning = (int) rulesObject.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) priceParameter.ParameterType, ValidationMessageType.INFO);
+                        int passRuleValueInfo = (int) rulesObject.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) priceParameter.ParameterType, ValidationMessageType.INFO);
                         calculatedPrice = 0;
                         foreach (var material in materials)
                         {
-                            int difference = material.passCount - passRuleValueWarning;
+                            int difference = material.passCount - passRuleValueInfo;
                             if (difference > 0)
                             {
                                 calculatedPrice += Mathf.RoundToInt(difference * price);
@@ -614,12 +611,12 @@ namespace RaldaVio.SDK.BundleObject
                         break;
 
                     case BuildingItemValidationRulesType.RENDER_QUEUE:
-                        int renderQueueRuleValueWarning = (int) rulesObject.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) priceParameter.ParameterType,
+                        int renderQueueRuleValueInfo = (int) rulesObject.GetRulesValue(BundleObjectType.BUILDING_ITEM, (int) priceParameter.ParameterType,
                             ValidationMessageType.INFO);
                         calculatedPrice = 0;
                         foreach (var material in materials)
                         {
-                            if (renderQueueRuleValueWarning < material.renderQueue)
+                            if (renderQueueRuleValueInfo < material.renderQueue)
                                 calculatedPrice += Mathf.RoundToInt(price);
                         }
 
@@ -731,9 +728,8 @@ namespace RaldaVio.SDK.BundleObject
                 ParameterType = BuildingItemValidationRulesType.RENDER_QUEUE
             });
 
-            string jsonString = JsonConvert.SerializeObject(itemPriceConfig);
-            
-            Debug.Log(jsonString);
+            Debug.Log(JsonConvert.SerializeObject(itemPriceConfig));
+
         }
 
         public void SetupLodObject(Transform lodObj)
@@ -792,12 +788,12 @@ namespace RaldaVio.SDK.BundleObject
 
                             float bestExtent = 0;
 
-                            foreach (var x in renderersWithoutLOD)
+                            foreach (var rendererWithoutLOD in renderersWithoutLOD)
                             {
-                                var bounds = x.bounds.extents;
-                                if (bounds.x > bestExtent) bestExtent = bounds.x;
-                                if (bounds.y > bestExtent) bestExtent = bounds.y;
-                                if (bounds.z > bestExtent) bestExtent = bounds.z;
+                                var extents = rendererWithoutLOD.bounds.extents;
+                                if (extents.x > bestExtent) bestExtent = extents.x;
+                                if (extents.y > bestExtent) bestExtent = extents.y;
+                                if (extents.z > bestExtent) bestExtent = extents.z;
                             }
 
                             float lodExtension = LOD_BOUNDS_BASE_VALUE + bestExtent * LOD_BOUNDS_MULTIPLIER;

@@ -45,13 +45,12 @@ namespace RaldaVio.SDK.BundleObject
         #region AssetBundle DTO Data Init Section
         public virtual UploadedAssetBundleDTO GetAssetBundleDTO()
         {
-            var assetDTO = new UploadedAssetBundleDTO()
+            return new UploadedAssetBundleDTO()
             {
                 Id = 0,
                 ContentType = BundleType
             };
 
-            return assetDTO;
         }
         #endregion
 

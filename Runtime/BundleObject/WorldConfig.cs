@@ -41,8 +41,8 @@ namespace RaldaVio.SDK.BundleObject
 		#region BundleParam check Section
 		public override bool Validate(RulesObject data = null)
 		{
-			var havecamera = false;
-			var is360Lobby = false;
+			var hasMainCamera = false;
+			var hasTerrainCollider = false;
 			var cameras = FindObjectsOfType<Camera>();
 			if (cameras != null && cameras.Length > 0)
 			{
@@ -51,7 +51,7 @@ namespace RaldaVio.SDK.BundleObject
 					if (cam == null) continue;
 
 					if (!cam.CompareTag("MainCamera")) continue;
-					havecamera = true;
+					hasMainCamera = true;
 					break;
 				}
 			}
@@ -63,14 +63,14 @@ namespace RaldaVio.SDK.BundleObject
 				{
 					if (col == null) continue;
 					if (!col.isTrigger && col.gameObject.layer == LayerMask.NameToLayer("Terrain"))
-						is360Lobby = true;
+						hasTerrainCollider = true;
 				}
 			}
 
-			if (havecamera) Debug.LogError("Your World is have Camera with Tag \"MainCamera\". Please delete this Camera or change Tag on this Camera.");
+			if (hasMainCamera) Debug.LogError("Your World is have Camera with Tag \"MainCamera\". Please delete this Camera or change Tag on this Camera.");
 
-			if (!is360Lobby) Debug.LogError("Your World is doesn`t have any colliders with Layer \"Terrain\". Please change it.");
-			if (havecamera || !is360Lobby) return false;
+			if (!hasTerrainCollider) Debug.LogError("Your World is doesn`t have any colliders with Layer \"Terrain\". Please change it.");
+			if (hasMainCamera || !hasTerrainCollider) return false;
 			return true;
 		}
 

@@ -66,14 +66,14 @@ namespace RaldaVio.SDK.Helpers
                 File.Delete(PathToBundle);
         }
 
-        public static void PrepareDirectory(bool isCreated = true)
+        public static void PrepareDirectory(bool createFolders = true)
         {
             if (Directory.Exists(PathToAssetBundleFolder))
                 Directory.Delete(PathToAssetBundleFolder, true);
             if (Directory.Exists(PathToCreatedAssetFolder))
                 Directory.Delete(PathToCreatedAssetFolder, true);
 
-            if (isCreated)
+            if (createFolders)
             { 
                 Directory.CreateDirectory(PathToAssetBundleFolder);
                 Directory.CreateDirectory(PathToCreatedAssetFolder);

@@ -2,9 +2,9 @@ namespace RaldaVio.SDK.Helpers
 {
 	public static class SDKPrefsKeyHelper
 	{
-		public static string ToKey(this SDKPrefsKey editorPrefsKey)
+		public static string ToKey(this SDKPrefsKey prefsKey)
 		{
-			switch (editorPrefsKey)
+			switch (prefsKey)
 			{
 				case SDKPrefsKey.BUNDLE_TYPE_KEY:
 					return "UploadedBundleType";

@@ -37,24 +37,24 @@ namespace RaldaVio.SDK.Helpers
 		{
 			Value = value;
 			Suffix = SizeSuffixType.MB;
-			double Length = value;
+			double length = value;
 			for (int i = 0; i < ((int)Suffix); i++)
 			{
-				Length *= 1024;
+				length *= 1024;
 			}
-			this.Length = (long)Length;
+			Length = (long)length;
 		}
 		
 		public SizeConverterValue(float value, SizeSuffixType sizeSuffixType)
 		{
 			Value = value;
 			Suffix = sizeSuffixType;
-			double Length = value;
+			double length = value;
 			for (int i = 0; i < ((int)Suffix); i++)
 			{
-				Length *= 1024;
+				length *= 1024;
 			}
-			this.Length = (long)Length;
+			Length = (long)length;
 		}
 		
 		public SizeConverterValue(double value, long length, SizeSuffixType sizeSuffixType)

@@ -47,11 +47,12 @@ namespace RaldaVio.SDK.Helpers
 				}
 				return typeof(int);
 			}
-			if (ruleType.GetType() == typeof(RaldaVio.SDK.Validation.Rules.BuildingItemValidationRulesType))
+			if (ruleType.GetType() == typeof(BuildingItemValidationRulesType))
 			{
 				return typeof(string);
 			}
-			if (ruleType.GetType() == typeof(RaldaVio.SDK.Validation.Rules.DorranixWorldValidationRulesType))
+			if (ruleType.GetType() == typeof(DorranixWorldValidationRulesType)
+)
 			{
 				return typeof(int);
 			}

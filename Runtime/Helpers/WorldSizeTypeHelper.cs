@@ -74,9 +74,7 @@ namespace RaldaVio.SDK.Helpers
                 return toReturn;
             }
 
-            if (Enum.TryParse(result, out toReturn))
-            {
-            }
+            Enum.TryParse(result, out toReturn);
             return toReturn;
         }
         

@@ -25,8 +25,8 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 
 		public virtual (bool isValid, string errorMsg) Validate()
 		{
-			var result = (true, string.Empty);
-			return result;
+			return (true, string.Empty);
+
 		}
 		
 		public void Init(BuildingInteractionObject interactionObj)

@@ -48,8 +48,8 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 				return result;
 			}
 
-			result = InteractionConfig.Validate();
-			return result;
+			return InteractionConfig.Validate();
+
 		}
 
 		public void SelectObj(GameObject selectedObject)

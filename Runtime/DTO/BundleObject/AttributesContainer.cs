@@ -21,7 +21,8 @@ namespace RaldaVio.SDK.DTO.BundleObject
         {
             AttributeDTO attr = GetAttributeById(id);
             if(attr == null) return;
-            attr?.SetValue(value);
+            attr.SetValue(value);
+
         }
     }
 }

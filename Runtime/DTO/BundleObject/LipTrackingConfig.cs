@@ -170,9 +170,8 @@ namespace RaldaVio.SDK.DTO.BundleObject
             string[] newBlendShapeNames = new string[mesh.blendShapeCount];
             for (int i = 0; i < mesh.blendShapeCount; i++)
             {
-                var BlendShapeName = mesh.GetBlendShapeName(i);
+                newBlendShapeNames[i] = mesh.GetBlendShapeName(i);
 
-                newBlendShapeNames[i] = BlendShapeName;
             }
             return newBlendShapeNames;
         }

@@ -81,8 +81,8 @@ namespace RaldaVio.SDK.DTO.BundleObject
         }
         public void TryAddComponentInfo(BundleObjectType bundleType, int ruleType,int msgType)
         {            
-            var (validation, alias, value) = IsNeedAddModelComponentsInfo(bundleType, ruleType);
-            if (!validation) return;
+            var (isNeeded, alias, value) = IsNeedAddModelComponentsInfo(bundleType, ruleType);
+            if (!isNeeded) return;
 
             if (ComponentsInfo == null) ComponentsInfo = new List<ModelComponentInfo>();
             ComponentsInfo.Add(new ModelComponentInfo(alias, value, msgType));

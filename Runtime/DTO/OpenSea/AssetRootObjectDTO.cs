@@ -53,7 +53,7 @@ namespace RaldaVio.SDK.DTO.OpenSea
         {
             List<WorldAsset> list = new List<WorldAsset>();
             if (IsEmpty()) return list;
-            list.Clear();
+
             foreach(Asset item in assets)
             {
                 WorldAsset asset = item.GetWorldAsset();

@@ -27,19 +27,17 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
         public static VersionSDK CurrentVersionSDK { get { return new VersionSDK(CURRENT_VERSION_SDK); } }
         static string LoadUserInfo()
         {
-            string keyname = @"SOFTWARE\RaldaVio LTD\RaldaVio SDK";
-
-            RegistryKey registry = Registry.CurrentUser.OpenSubKey(keyname, RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey registry = Registry.CurrentUser.OpenSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (registry == null)
             {
-                registry = Registry.CurrentUser.CreateSubKey(keyname, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                registry = Registry.CurrentUser.CreateSubKey(RegistryKeyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
             }
 
             string val = (string)registry?.GetValue(DataKeyType.USER_INFO.ToString());
-            string outputCode = ConvertFromBase64String(val);
+            string userJson = ConvertFromBase64String(val);
 
             registry.Close();
-            return outputCode;
+            return userJson;
         }
         static string ConvertFromBase64String(string input)
         {
@@ -48,9 +46,7 @@ namespace RaldaVio.SDK.EditorSDK.Controllers
                 return "";
             }
 
-            byte[] todecode_byte = Convert.FromBase64String(input);
-            string decodedText = Encoding.UTF8.GetString(todecode_byte);
-            return decodedText;
+            return Encoding.UTF8.GetString(Convert.FromBase64String(input));
         }
 
         #region Editor session and settings

@@ -40,17 +40,15 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
         
         private void OnModelInputFieldValueChange(string value)
         {
-            if (!IsValidateSymbol(value))
+            if (!IsValidName(value))
             {
                 _modelInputField.text = Regex.Replace(value, "[^a-zA-Z0-9 ]", "");
             }
         }
         
-        private bool IsValidateSymbol(string symbol)
+        private bool IsValidName(string value)
         {
-            var regex = new Regex("^[a-zA-Z0-9 ]*$");
-            var match = regex.Match(symbol);
-            return match.Success;
+            return Regex.IsMatch(value, "^[a-zA-Z0-9 ]*$");
         }
     }
 }

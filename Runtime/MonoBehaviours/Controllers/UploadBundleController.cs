@@ -19,7 +19,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
        {
                 NetworkManager.CheckConnection(() =>
                 {
-                    var assetBundleDto = JsonConvert.SerializeObject(assetBundleInfo);
+                    var assetBundleJson = JsonConvert.SerializeObject(assetBundleInfo);
                     WWWForm form = new WWWForm();
                     form.AddBinaryData("file", File.ReadAllBytes(bundlePath));
                     form.AddBinaryData("preview", previewImage);
@@ -40,7 +40,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
                     }
                     UploadProgressRef.Show();
 
-                    StartCoroutine(NetworkManager.CreatePostRequest(urlAddress, SuccessBundleUploadResponse, ErrorBundleUploadResponse, ProgressBundleUploadResponse, form, assetBundleDto));
+                    StartCoroutine(NetworkManager.CreatePostRequest(urlAddress, SuccessBundleUploadResponse, ErrorBundleUploadResponse, ProgressBundleUploadResponse, form, assetBundleJson));
                 });
         }
 
@@ -60,9 +60,9 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers
             }
             BuildAndUploadHelper.ClearResourcesFolder();
         }
-        private void ProgressBundleUploadResponse(float response)
+        private void ProgressBundleUploadResponse(float progress)
         {
-            UploadProgressRef.SetValue(response);
+            UploadProgressRef.SetValue(progress);
         }
     }
 }

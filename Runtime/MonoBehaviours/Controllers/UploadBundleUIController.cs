@@ -133,7 +133,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
         {
             string openSeaWorldURLRequest = $"{URLContainer.OPEN_SEA_API}/assets?owner={DataController.GetWallet}&asset_contract_address=0xf980759616a795b2d692a5c0a0f1bad651984bc1&order_direction=desc&offset=0&limit=50";
 
-            NetworkManager.CreateGetRequest(openSeaWorldURLRequest, GetWorldsInfoSuccess, GetWorldsInfoError, "X-API-KEY", "YOUR_OPENSEA_API_KEY");
+            NetworkManager.CreateGetRequest(openSeaWorldURLRequest, GetWorldsInfoSuccess, GetWorldsInfoError, URLContainer.OPEN_SEA_KEY_HEADER, URLContainer.OPEN_SEA_KEY);
         }
 
         private void GetWorldsInfoSuccess(string successResponse)
@@ -241,13 +241,13 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
         private void OnUploadBtnClick()
         {
-            if (!IsValidate()) return;
+            if (!IsValid()) return;
             if (PreviewCameraRef == null) return;
             
             PreviewCameraRef.MakePreview(BundleType, PreviewWorldCameraPos, SelectedBlockchainType, SelectedBaseWorldType);
         }
 
-        private bool IsValidate()
+        private bool IsValid()
         {
             if (string.IsNullOrEmpty(_modelNameInputField.text))
             {
@@ -271,46 +271,45 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
             string fileHash = MD5Helper.GetFileHash(BuildAndUploadHelper.PathToBundle);
             if (!fileHash.Equals(GetAssetBundleMD5Hash))
             {
-                Debug.Log($"Bundle is not able to be uploaded. You replaced or changed the original file.");
-                ShowPopUp($"Bundle is not able to be uploaded.\nYou replaced or changed the original file.", true);
+                Debug.Log("Bundle is not able to be uploaded. You replaced or changed the original file.");
+                ShowPopUp("Bundle is not able to be uploaded.\nYou replaced or changed the original file.", true);
                 return false;
             }
 
             if (BundleType == BundleObjectType.DORRANIX_WORLD)
             {
                 long bundleFileSize = BuildAndUploadHelper.GetBundleFileInfo().Length;
-                long maximumBundleSize = new SizeConverterValue(750).Length; // max file size 750 MB
+                long maximumBundleSize = new SizeConverterValue(WorldSizeTypeHelper.WORLD_BUNDLE_MAX_SIZE).Length; // max file size 750 MB
                 long endUserSelectedBundleSize = new SizeConverterValue(SelectedWorldSize).Length;
                 
                 if (bundleFileSize > maximumBundleSize)
                 {
-                    ShowPopUp($"You are not able to upload this \"World\".\nBecause the size of your \"World\" is too large.");
+                    ShowPopUp("You are not able to upload this \"World\".\nBecause the size of your \"World\" is too large.");
                     return false;
                 }
 
                 string usersWalletAddress = DataController.GetWallet;
                 if (string.IsNullOrEmpty(usersWalletAddress))
                 {
-                    ShowPopUp($"You are not able to upload Asset Bundle of this type.\nBecause your wallet is not connected to your RaldaVio account.");
+                    ShowPopUp("You are not able to upload Asset Bundle of this type.\nBecause your wallet is not connected to your RaldaVio account.");
                     return false;
                 }
 
                 if (SelectedBaseWorldType == BaseWorldType.NONE)
                 {
                     //User don`t have selected world 
-                    ShowPopUp($"You are not able to upload this \"World\".\nYour wallet does`t have the \"World\" item.", false);
+                    ShowPopUp("You are not able to upload this \"World\".\nYour wallet does`t have the \"World\" item.", false);
                     return false;
                 }
 
                 if (_isReplacedStateActive && _replacedItemId.Equals(0))
                 {
                     //User don`t have selected item for replace
-                    ShowPopUp($"You don't have available items for replace.", false);
+                    ShowPopUp("You don't have available items for replace.", false);
                     return false;
                 }
                 
-                bool result = endUserSelectedBundleSize >= bundleFileSize;
-                if (!result)
+                if (endUserSelectedBundleSize < bundleFileSize)
                 {
                     FileInfo bundleFileInfo = BuildAndUploadHelper.GetBundleFileInfo();
                     string bundleSize = bundleFileInfo == null ? null : SizeConverter.GetSize(bundleFileInfo)?.ToString();
@@ -324,7 +323,7 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
 
         private void PreviewMaking()
         {
-            if (!IsValidate()) return;
+            if (!IsValid()) return;
 
             UploadedAssetBundleDTO assetBundleDTO = AssetBundleDTO;
 
@@ -436,16 +435,16 @@ namespace RaldaVio.SDK.MonoBehaviours.Controllers {
             {
                 if (_system == null || _system.currentSelectedGameObject == null) return;
 
-                var myButton = _system.currentSelectedGameObject.GetComponent<Selectable>();
-                if (myButton == null) return;
-                var nextBtn = myButton.FindSelectableOnDown();
-                if (nextBtn == null) return;
-                var inputField = nextBtn.GetComponent<InputField>();
+                var selected = _system.currentSelectedGameObject.GetComponent<Selectable>();
+                if (selected == null) return;
+                var next = selected.FindSelectableOnDown();
+                if (next == null) return;
+                var inputField = next.GetComponent<InputField>();
 
                 if (inputField != null)
                 {
                     inputField.OnPointerClick(new PointerEventData(_system)); //if it's an input field, also set the text caret
-                    _system.SetSelectedGameObject(nextBtn.gameObject, new BaseEventData(_system));
+                    _system.SetSelectedGameObject(next.gameObject, new BaseEventData(_system));
                     
                 }
             }
