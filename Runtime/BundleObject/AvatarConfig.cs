@@ -370,7 +370,6 @@ namespace RaldaVio.SDK.BundleObject
             if (hasMeshOrSkinnedMesh == false)
             {
                 Debug.LogError("Your Avatar is needed to have at least one mesh! Now it counts 0");
-
                 return false;
             }
 

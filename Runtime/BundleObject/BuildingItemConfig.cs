@@ -729,7 +729,6 @@ namespace RaldaVio.SDK.BundleObject
             });
 
             Debug.Log(JsonConvert.SerializeObject(itemPriceConfig));
-
         }
 
         public void SetupLodObject(Transform lodObj)

@@ -50,7 +50,6 @@ namespace RaldaVio.SDK.BundleObject
                 Id = 0,
                 ContentType = BundleType
             };
-
         }
         #endregion
 

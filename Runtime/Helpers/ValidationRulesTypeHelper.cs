@@ -51,8 +51,7 @@ namespace RaldaVio.SDK.Helpers
 			{
 				return typeof(string);
 			}
-			if (ruleType.GetType() == typeof(DorranixWorldValidationRulesType)
-)
+			if (ruleType.GetType() == typeof(DorranixWorldValidationRulesType))
 			{
 				return typeof(int);
 			}

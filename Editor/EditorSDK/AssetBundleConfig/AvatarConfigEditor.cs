@@ -178,17 +178,17 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                         }
                         else
                         {
-                            int passed = _target.LipSync.BlendShapeIdForMorph;
-                            passed = EditorGUILayout.Popup("Blend Shape Name", passed, blendNames);
-                            if (passed != _target.LipSync.BlendShapeIdForMorph) _target.LipSync.ResetLipSyncProcess();
-                            _target.LipSync.BlendShapeIdForMorph = passed;
+                            int blendShapeId = _target.LipSync.BlendShapeIdForMorph;
+                            blendShapeId = EditorGUILayout.Popup("Blend Shape Name", blendShapeId, blendNames);
+                            if (blendShapeId != _target.LipSync.BlendShapeIdForMorph) _target.LipSync.ResetLipSyncProcess();
+                            _target.LipSync.BlendShapeIdForMorph = blendShapeId;
 
                             GUILayout.Space(5);
                             EditorGUILayout.BeginVertical("Box");
                             GUIHelper.DrawOpenButton("Visualise:", ref _target.LipSync.IsVisualise, EditorStyles.miniBoldLabel);
                             if (_target.LipSync.IsVisualise)
                                 _lipTrackingVisualiseValue.DrawSliderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
-                            EditorGUILayout.EndHorizontal();
+                            EditorGUILayout.EndVertical();
                         }
                         break;
                     case LipTrackingType.JAW_BONE:
@@ -213,9 +213,9 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                         else
                         {
                             GUILayout.Space(5);
-                            AxisType axi = (AxisType)EditorGUILayout.EnumPopup("Rotate Jaw bone Axis", _target.LipSync.RotateAxisJaw);
-                            if (axi != _target.LipSync.RotateAxisJaw) _target.LipSync.JawBone.localRotation = Quaternion.Euler(_target.LipSync.StartRotation);
-                            _target.LipSync.RotateAxisJaw = axi;
+                            AxisType axis = (AxisType)EditorGUILayout.EnumPopup("Rotate Jaw bone Axis", _target.LipSync.RotateAxisJaw);
+                            if (axis != _target.LipSync.RotateAxisJaw) _target.LipSync.JawBone.localRotation = Quaternion.Euler(_target.LipSync.StartRotation);
+                            _target.LipSync.RotateAxisJaw = axis;
                             _lipTrackingAngleValue.DrawSliderField(ref _target.LipSync.Angle, "Jaw bone Angle", 0.0f, 180.0f);
                             _target.LipSync.IsInverseWeigh = EditorGUILayout.Toggle("Is Inverse Weigh", _target.LipSync.IsInverseWeigh);
 
@@ -227,7 +227,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                                 _lipTrackingVisualiseValue.DrawSliderField(ref _target.LipSync.LipSyncValue, "Visualise Lip Sync Weigh", 0.0f, 100.0f);
                                 EditorGUILayout.HelpBox("0 - mouth is closed, 100 - mouth is opened", MessageType.Info);
                             }
-                            EditorGUILayout.EndHorizontal();
+                            EditorGUILayout.EndVertical();
                         }
                         break;
                 }
@@ -340,7 +340,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (!_target) return null;
             Animator animator = _target.GetComponent<Animator>();
             if (!animator) return null;
-            return animator?.GetBoneTransform(boneType);
+            return animator.GetBoneTransform(boneType);
         }
 
         private void DetectAttributes()
@@ -349,12 +349,10 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (_target.Attributes.Container == null || _target.Attributes.Container.Count <= 0 || _target.Attributes.Container.Count != 6)
             {
                 _target.Attributes.Container = new System.Collections.Generic.List<AttributeDTO>();
-                for (int i = 1; i < 7; i++) _target.Attributes.Container.Add(new AttributeDTO("", AvatarAttributeHelper.ConvertToString((AvatarAttributeType)i)));
+                for (int i = 1; i < (int)AvatarAttributeType.MAX; i++) _target.Attributes.Container.Add(new AttributeDTO("", AvatarAttributeHelper.ConvertToString((AvatarAttributeType)i)));
             }
 
-            AttributesContainer attributeValue = _target.Attributes;
-
-            for (int i = 1; i < 7; i++) attributeValue.SetAttributeValueById(i - 1, GetAttributeValueByType((AvatarAttributeType)i));
+            for (int i = 1; i < (int)AvatarAttributeType.MAX; i++) _target.Attributes.SetAttributeValueById(i - 1, GetAttributeValueByType((AvatarAttributeType)i));
         }
         private bool GetAttributeValueByType(AvatarAttributeType attributeType)
         {
@@ -413,7 +411,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             Transform rHand = GetBoneByType(HumanBodyBones.RightHand);
             if (!lHand && !rHand) return false;
 
-            int isFinger = 0;
+            int fingerBoneCount = 0;
             int fingerIncr = 0;
             int leftFingersCount = 0, rightFingersCount = 0;
             for (int i = (int)HumanBodyBones.LeftThumbProximal; i < (int)HumanBodyBones.RightLittleDistal; i++)
@@ -422,19 +420,19 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                 if (fingerIncr > 2)
                 {
                     fingerIncr = 0;
-                    isFinger = 0;
+                    fingerBoneCount = 0;
                     continue;
                 }
 
                 if (i >= (int)HumanBodyBones.LeftThumbProximal && i <= (int)HumanBodyBones.LeftLittleDistal)
                 {
-                    if (GetBoneByType((HumanBodyBones)i)) isFinger++;
-                    if (isFinger == 2) leftFingersCount++;
+                    if (GetBoneByType((HumanBodyBones)i)) fingerBoneCount++;
+                    if (fingerBoneCount == 2) leftFingersCount++;
                 }
                 else
                 {
-                    if (GetBoneByType((HumanBodyBones)i)) isFinger++;
-                    if (isFinger == 2) rightFingersCount++;
+                    if (GetBoneByType((HumanBodyBones)i)) fingerBoneCount++;
+                    if (fingerBoneCount == 2) rightFingersCount++;
                 }
             }
 
@@ -447,8 +445,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             if (_target == null) return false;
             else
             {
-                int lightCount = _target.GetCountComponent<Light>(true);
-                return lightCount > 0;
+                return _target.GetCountComponent<Light>(true) > 0;
             }
         }
         #endregion

@@ -281,8 +281,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
         /// <returns></returns>
         public (bool, string) IsCanSelect(Transform arg)
         {
-            var isContainsInteraction = _target.IsContainsInteractionObj(arg);
-            if(isContainsInteraction)
+            if(_target.IsContainsInteractionObj(arg))
                 return (false, "Can`t select this object, because it`s contains interaction.");
             return (true, string.Empty);
         }
@@ -294,7 +293,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
         {
             if (_selectedObj == null)
                 return;
-            _selectedObj.SelectObj(((Transform) obj).gameObject);
+            _selectedObj.SelectObj(obj.gameObject);
         }
 
         /// <summary>

@@ -222,7 +222,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
             else if (countValidation.Count > countValidation.MaxCount)
             {
                 EditorUtility.DisplayDialog("Warning",
-                    $"You have {countValidation.Count} uploaded bundles with \"{_target.BundleType.ToString().Replace("_", " ")}\" type, when limit is {countValidation.MaxCount.ToString()}. You need to remove some items before uploading new.",
+                    $"You have {countValidation.Count} uploaded bundles with \"{_target.BundleType.ToString().Replace("_", " ")}\" type, when limit is {countValidation.MaxCount}. You need to remove some items before uploading new.",
                     "Ok");
             }
             else
@@ -230,7 +230,7 @@ namespace RaldaVio.SDK.EditorSDK.AssetBundleConfig
                 if(countValidation.Count == countValidation.MaxCount)
                 { 
                     if (!EditorUtility.DisplayDialog("Warning",
-                            $"You have {countValidation.Count} uploaded bundles with \"{_target.BundleType.ToString().Replace("_", " ")}\" type, when limit is {countValidation.MaxCount.ToString()}. You need to remove some items before uploading new, you only can replace existing items.",
+                            $"You have {countValidation.Count} uploaded bundles with \"{_target.BundleType.ToString().Replace("_", " ")}\" type, when limit is {countValidation.MaxCount}. You need to remove some items before uploading new, you only can replace existing items.",
                             "Ok", "Cancel"))
                     {
                         return;

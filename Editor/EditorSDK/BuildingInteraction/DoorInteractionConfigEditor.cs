@@ -129,7 +129,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                                 EditorGUILayout.HelpBox("0 - closed, 1 - opened", MessageType.Info);
                             }
 
-                            EditorGUILayout.EndHorizontal();
+                            EditorGUILayout.EndVertical();
                         }
                         else
                         {
@@ -190,7 +190,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                                 _VRVisualise.DrawSliderField(ref _interactionConfig.Visualise, "Visualise", 0, 1);
                             }
 
-                            EditorGUILayout.EndHorizontal();
+                            EditorGUILayout.EndVertical();
                         }
                         else
                         {
@@ -260,21 +260,20 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
                 ClearDoor2DSettings();
             }
-            {
-                EditorGUILayout.EndVertical();
 
-                EditorGUILayout.EndHorizontal();
+            EditorGUILayout.EndVertical();
 
-                EditorGUILayout.EndVertical();
-            }
+            EditorGUILayout.EndHorizontal();
+
+            EditorGUILayout.EndVertical();
         }
 
-        public bool CheckIfDoorComponentsIsValid(Transform doorHandleTransform)
+        public bool CheckIfDoorComponentsIsValid(Transform doorTransform)
         {
-            if (doorHandleTransform == null)
+            if (doorTransform == null)
                 return false;
 
-            MeshRenderer[] meshRenderers = doorHandleTransform.gameObject.GetComponents<MeshRenderer>();
+            MeshRenderer[] meshRenderers = doorTransform.gameObject.GetComponents<MeshRenderer>();
 
             List<Material> materials = new List<Material>();
 
@@ -291,7 +290,7 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
                 }
             }
 
-            Collider[] colliders = doorHandleTransform.gameObject.GetComponents<Collider>();
+            Collider[] colliders = doorTransform.gameObject.GetComponents<Collider>();
 
             if (meshRenderers.Length == 1 && materials.Count == 1 && colliders.Length == 1)
             {
@@ -301,12 +300,12 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
             return false;
         }
 
-        public bool CheckIfDoorComponentsIsValidWithoutCollider(Transform doorHandleTransform)
+        public bool CheckIfDoorComponentsIsValidWithoutCollider(Transform doorTransform)
         {
-            if (doorHandleTransform == null)
+            if (doorTransform == null)
                 return false;
 
-            MeshRenderer[] meshRenderers = doorHandleTransform.gameObject.GetComponents<MeshRenderer>();
+            MeshRenderer[] meshRenderers = doorTransform.gameObject.GetComponents<MeshRenderer>();
 
             List<Material> materials = new List<Material>();
 
@@ -385,13 +384,12 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
                 ClearDoorVRSettings();
             }
-            {
-                EditorGUILayout.EndVertical();
 
-                EditorGUILayout.EndHorizontal();
+            EditorGUILayout.EndVertical();
 
-                EditorGUILayout.EndVertical();
-            }
+            EditorGUILayout.EndHorizontal();
+
+            EditorGUILayout.EndVertical();
         }
 
         public (bool, string) IsCanSelectDoorHandle(Transform arg)
@@ -466,56 +464,56 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
             handLabel.normal.textColor = Color.cyan;
 
-            float rad = 1;
+            float radius = 1;
             float angle = _interactionConfig.OpenAngle;
 
             Transform posTransform = _interactionConfig.InteractionObj.InteractionObj.transform.parent;
 
-            Vector3 up = _interactionConfig.DoorTransform.position;
+            Vector3 doorPosition = _interactionConfig.DoorTransform.position;
 
-            var pos1 = GetPointByAngle(_interactionConfig.Offset);
-            var pos2 = GetPointByAngle(_interactionConfig.OpenAngle + _interactionConfig.Offset);
+            var startDirection = GetPointByAngle(_interactionConfig.Offset);
+            var openDirection = GetPointByAngle(_interactionConfig.OpenAngle + _interactionConfig.Offset);
             float handAngle = _interactionConfig.Visualise * _interactionConfig.OpenAngle + _interactionConfig.Offset;
-            var pos4 = GetPointByAngle(handAngle);
+            var handDirection = GetPointByAngle(handAngle);
             float closeAngle = _interactionConfig.CloseAngle * _interactionConfig.OpenAngle + _interactionConfig.Offset;
-            var pos5 = GetPointByAngle(closeAngle);
+            var closeDirection = GetPointByAngle(closeAngle);
 
-            Vector3 wpos1 = posTransform.TransformDirection(pos1) + up;
-            Vector3 wpos2 = posTransform.TransformDirection(pos2) + up;
-            Vector3 wpos4 = posTransform.TransformDirection(pos4) + up;
-            Vector3 wpos5 = posTransform.TransformDirection(pos5) + up;
+            Vector3 startPoint = posTransform.TransformDirection(startDirection) + doorPosition;
+            Vector3 openPoint = posTransform.TransformDirection(openDirection) + doorPosition;
+            Vector3 handPoint = posTransform.TransformDirection(handDirection) + doorPosition;
+            Vector3 closePoint = posTransform.TransformDirection(closeDirection) + doorPosition;
 
             Handles.color = new Color(1, 1, 1, 0.1f);
 
-            Handles.DrawSolidArc(up, _interactionConfig.DoorTransform.up, wpos1 - _interactionConfig.DoorTransform.position, angle, rad);
+            Handles.DrawSolidArc(doorPosition, _interactionConfig.DoorTransform.up, startPoint - _interactionConfig.DoorTransform.position, angle, radius);
 
             Handles.color = new Color(1, 1, 1, 0.5f);
 
-            Handles.DrawSolidArc(up, _interactionConfig.DoorTransform.up, wpos5 - _interactionConfig.DoorTransform.position, handAngle - closeAngle, rad);
+            Handles.DrawSolidArc(doorPosition, _interactionConfig.DoorTransform.up, closePoint - _interactionConfig.DoorTransform.position, handAngle - closeAngle, radius);
 
             Handles.color = Color.blue;
 
-            Handles.DrawLine(up, wpos1);
-            Handles.DrawLine(up, wpos2);
-            Handles.DrawLine(up, wpos4);
+            Handles.DrawLine(doorPosition, startPoint);
+            Handles.DrawLine(doorPosition, openPoint);
+            Handles.DrawLine(doorPosition, handPoint);
 
             Handles.color = Color.green;
 
-            Handles.DrawLine(up, wpos5);
+            Handles.DrawLine(doorPosition, closePoint);
 
-            Handles.SphereHandleCap(0, wpos5, Quaternion.identity, 0.1f, EventType.Repaint);
+            Handles.SphereHandleCap(0, closePoint, Quaternion.identity, 0.1f, EventType.Repaint);
 
-            Handles.Label(wpos5, "Close\nState", handLabel);
+            Handles.Label(closePoint, "Close\nState", handLabel);
 
             Handles.color = Color.blue;
 
-            Handles.DrawWireArc(up, _interactionConfig.DoorTransform.up, wpos1 - _interactionConfig.DoorTransform.position, angle, rad);
+            Handles.DrawWireArc(doorPosition, _interactionConfig.DoorTransform.up, startPoint - _interactionConfig.DoorTransform.position, angle, radius);
 
-            Handles.SphereHandleCap(0, wpos4, Quaternion.identity, 0.1f, EventType.Repaint);
+            Handles.SphereHandleCap(0, handPoint, Quaternion.identity, 0.1f, EventType.Repaint);
 
-            Handles.Label(wpos4, "User\nHand", handLabel);
+            Handles.Label(handPoint, "User\nHand", handLabel);
 
-            _interactionConfig.DoorTransform.rotation = Quaternion.LookRotation((up - wpos4), _interactionConfig.DoorTransform.up) * Quaternion.Euler(Vector3.up * _interactionConfig.DoorOffset);
+            _interactionConfig.DoorTransform.rotation = Quaternion.LookRotation((doorPosition - handPoint), _interactionConfig.DoorTransform.up) * Quaternion.Euler(Vector3.up * _interactionConfig.DoorOffset);
         }
 
         private Vector3 GetPointByAngle(float angle)

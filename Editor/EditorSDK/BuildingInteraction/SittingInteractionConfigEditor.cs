@@ -19,9 +19,9 @@ namespace RaldaVio.SDK.EditorSDK.BuildingInteraction
 
             if (_interactionConfig.SittingTransform == null)
             {
-                GameObject spawnPosObj = new GameObject("SittingPosition");
+                GameObject sittingPositionObj = new GameObject("SittingPosition");
 
-                _interactionConfig.SittingTransform = spawnPosObj.transform;
+                _interactionConfig.SittingTransform = sittingPositionObj.transform;
 
                 _interactionConfig.SittingTransform.SetParent(_interactionConfig.transform);
 

@@ -243,9 +243,9 @@ namespace RaldaVio.SDK.EditorSDK.Helpers
         public AESCryptoTransform(string password)
         {
             _cryptor = Rijndael.Create();
-            var PasswordBytes = new Rfc2898DeriveBytes(password, SALT);
-            _key = PasswordBytes.GetBytes(32);
-            _iv = PasswordBytes.GetBytes(16);
+            var passwordDeriveBytes = new Rfc2898DeriveBytes(password, SALT);
+            _key = passwordDeriveBytes.GetBytes(32);
+            _iv = passwordDeriveBytes.GetBytes(16);
             _cryptor.KeySize = 256;
             _cryptor.BlockSize = 128;
             _cryptor.Key = _key;

@@ -10,7 +10,7 @@ namespace RaldaVio.SDK.EditorSDK.Helpers
         /// The class that called the method which calls this one (the caller's caller).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Type NameOfCallingClass()
+        public static Type CallingClass()
         {
             var frames = new StackTrace().GetFrames();
             if (frames == null || frames.Length < 2)

@@ -73,8 +73,7 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
         {
             if (_uploadedContent != null && _uploadedContent.Content != null && _uploadedContent.Content.Count > 0)
             {
-                var list = _uploadedContent.Content.Where(x => x.contentType == contentType.ToString()).ToList();                
-                return list;
+                return _uploadedContent.Content.Where(x => x.contentType == contentType.ToString()).ToList();
 
             }
             return null;

@@ -170,11 +170,9 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
 
             _verticalScrollStyle = new GUIStyle("verticalscrollbar");
             _verticalScrollStyle.normal.background = _verticalScrollBg;
-            _verticalScrollStyle.normal.background = _verticalScrollBg;
             _verticalScrollStyle.fixedWidth = 6;
 
             _verticalScrollThumbStyle = new GUIStyle("verticalscrollbarthumb");
-            _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
             _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
             _verticalScrollThumbStyle.fixedWidth = 6;
         }
@@ -183,10 +181,10 @@ namespace RaldaVio.SDK.EditorSDK.UploadedContent
         {
             if (IsOpenTab)
             {
-                int height = IsHaveContent ? 500 : 50;
-                int mh = IsHaveContent ? 500 : 30;
+                int maxHeight = IsHaveContent ? 500 : 50;
+                int minHeight = IsHaveContent ? 500 : 30;
 
-                _mainRect = EditorGUILayout.BeginVertical(GUILayout.MinHeight(mh), GUILayout.MaxHeight(height), GUILayout.ExpandWidth(true));
+                _mainRect = EditorGUILayout.BeginVertical(GUILayout.MinHeight(minHeight), GUILayout.MaxHeight(maxHeight), GUILayout.ExpandWidth(true));
             }
             else
                 _mainRect = EditorGUILayout.BeginVertical(GUILayout.MinHeight(30), GUILayout.ExpandWidth(true));

@@ -58,8 +58,8 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         private GUIStyle _pleaseWaitLabelStyle;
         private GUIStyle _verticalScrollStyle;
         private GUIStyle _verticalScrollThumbStyle;
+        private GUIStyle _sortButtonDeselectedStyle;
         private GUIStyle _sortButtonSelectedStyle;
-        private GUIStyle _sortButtonDeselectStyle;
 
         #endregion
 
@@ -203,23 +203,21 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             _verticalScrollStyle = new GUIStyle("verticalscrollbar");
             _verticalScrollStyle.normal.background = _verticalScrollBg;
-            _verticalScrollStyle.normal.background = _verticalScrollBg;
             _verticalScrollStyle.fixedWidth = 6;
 
             _verticalScrollThumbStyle = new GUIStyle("verticalscrollbarthumb");
             _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
-            _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
             _verticalScrollThumbStyle.fixedWidth = 6;
+
+            _sortButtonDeselectedStyle = new GUIStyle("label");
+            _sortButtonDeselectedStyle.normal.background = _messagesListBg;
+            _sortButtonDeselectedStyle.normal.textColor = new Color32(112, 112, 112, 255);
+            _sortButtonDeselectedStyle.alignment = TextAnchor.MiddleCenter;
 
             _sortButtonSelectedStyle = new GUIStyle("label");
             _sortButtonSelectedStyle.normal.background = _messagesListBg;
-            _sortButtonSelectedStyle.normal.textColor = new Color32(112, 112, 112, 255);
+            _sortButtonSelectedStyle.normal.textColor = Color.white;
             _sortButtonSelectedStyle.alignment = TextAnchor.MiddleCenter;
-
-            _sortButtonDeselectStyle = new GUIStyle("label");
-            _sortButtonDeselectStyle.normal.background = _messagesListBg;
-            _sortButtonDeselectStyle.normal.textColor = Color.white;
-            _sortButtonDeselectStyle.alignment = TextAnchor.MiddleCenter;
 
             _infoLabelStyle = new GUIStyle("label");
             _infoLabelStyle.normal.textColor = new Color32(186, 185, 193, 255);
@@ -361,7 +359,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             if (_validator != null && !_validator.IsLoaded)
             {
-                GUIHelper.CenterLabel($"Wait, loading ...", _pleaseWaitLabelStyle, 0, 0, 0, 0);
+                GUIHelper.CenterLabel("Wait, loading ...", _pleaseWaitLabelStyle, 0, 0, 0, 0);
             }
             else
             {
@@ -373,9 +371,9 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 {
                     EditorGUILayout.BeginHorizontal(GUILayout.ExpandHeight(true));
                     GUILayout.Space(10);
-                    Rect lst = EditorGUILayout.BeginVertical();
+                    Rect messagesListRect = EditorGUILayout.BeginVertical();
                     if (_messagesListBg != null)
-                        GUI.DrawTexture(lst, _messagesListBg);
+                        GUI.DrawTexture(messagesListRect, _messagesListBg);
 
                     GUILayout.Space(4);
 
@@ -393,7 +391,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     EditorGUILayout.EndHorizontal();
                     GUILayout.FlexibleSpace();
                     EditorGUILayout.EndVertical();
-                    GUILayout.Label($"Errors ({_validator.GetCountMessageByType(type)})", GetBtnState(type));
+                    GUILayout.Label($"Errors ({_validator.GetCountMessageByType(type)})", GetSortButtonStyle(type));
                     EditorGUILayout.EndHorizontal();
 
                     if (Event.current.type == EventType.MouseDown)
@@ -419,7 +417,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     EditorGUILayout.EndHorizontal();
                     GUILayout.FlexibleSpace();
                     EditorGUILayout.EndVertical();
-                    GUILayout.Label($"Warnings ({_validator.GetCountMessageByType(type)})", GetBtnState(type));
+                    GUILayout.Label($"Warnings ({_validator.GetCountMessageByType(type)})", GetSortButtonStyle(type));
                     EditorGUILayout.EndHorizontal();
 
                     if (Event.current.type == EventType.MouseDown)
@@ -445,7 +443,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     EditorGUILayout.EndHorizontal();
                     GUILayout.FlexibleSpace();
                     EditorGUILayout.EndVertical();
-                    GUILayout.Label($"Accepted ({_validator.GetCountMessageByType(type)})", GetBtnState(type));
+                    GUILayout.Label($"Accepted ({_validator.GetCountMessageByType(type)})", GetSortButtonStyle(type));
                     EditorGUILayout.EndHorizontal();
 
                     if (Event.current.type == EventType.MouseDown)
@@ -614,9 +612,9 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             EditorGUILayout.EndVertical();
         }
-        private GUIStyle GetBtnState(ValidationMessageType msgType)
+        private GUIStyle GetSortButtonStyle(ValidationMessageType msgType)
         {
-            return (_validator.SelectedMessages & msgType) == msgType ? _sortButtonDeselectStyle : _sortButtonSelectedStyle;
+            return (_validator.SelectedMessages & msgType) == msgType ? _sortButtonSelectedStyle : _sortButtonDeselectedStyle;
         }
         private Texture2D GetIconSortedBtn(ValidationMessageType msgType)
         {
@@ -691,7 +689,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             BuildAndUploadHelper.PrepareDirectory(true);
 
-            GetBundleObject.VersionSDK = "0.5.3";
+            GetBundleObject.VersionSDK = DataController.CURRENT_VERSION_SDK;
             GetBundleObject.PrepareComponentsForBuild();
             GetBundleObject.IsCanMint = true;
 
@@ -782,11 +780,11 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 zip.Save();
             }
 
-            var _aes = new AESHelper();
-            var _encryptor = new AESCryptoTransform(DataController.GetUserID + PlayerPrefs.GetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BUNDLE_TYPE_KEY)));
+            var aes = new AESHelper();
+            var encryptor = new AESCryptoTransform(DataController.GetUserID + PlayerPrefs.GetInt(SDKPrefsKeyHelper.ToKey(SDKPrefsKey.BUNDLE_TYPE_KEY)));
 
             WindowGenerator.SetPlaymodeByUploadWindowState(true);
-            _aes.EncryptFile(BuildAndUploadHelper.PathToBundle, BuildAndUploadHelper.PathToBundleZip, _encryptor, (pathToSavedBundleFile) =>
+            aes.EncryptFile(BuildAndUploadHelper.PathToBundle, BuildAndUploadHelper.PathToBundleZip, encryptor, (pathToSavedBundleFile) =>
             {
                 UnityMainThreadDispatcher.Instance?.Enqueue(() =>
                 {

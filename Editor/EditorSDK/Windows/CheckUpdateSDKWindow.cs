@@ -247,7 +247,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             GUILayout.FlexibleSpace();
             EditorGUILayout.BeginHorizontal();
             GUILayout.FlexibleSpace();
-            GUILayout.Label("Current version: 0.5.3", _currentVersionStyle);
+            GUILayout.Label($"Current version: {DataController.CURRENT_VERSION_SDK}", _currentVersionStyle);
             GUILayout.Space(10);
             EditorGUILayout.EndHorizontal();
             GUILayout.FlexibleSpace();

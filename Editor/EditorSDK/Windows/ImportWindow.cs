@@ -206,15 +206,15 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     GUILayout.Space(4);
                     EditorGUILayout.BeginVertical("Box");
                     GUILayout.Label("Name", GUILayout.Width(200));
-                    EditorGUILayout.EndHorizontal();
+                    EditorGUILayout.EndVertical();
 
                     EditorGUILayout.BeginVertical("Box");
                     GUILayout.Label("Size", GUILayout.Width(80));
-                    EditorGUILayout.EndHorizontal();
+                    EditorGUILayout.EndVertical();
 
                     EditorGUILayout.BeginVertical("Box");
                     GUILayout.Label("Type");
-                    EditorGUILayout.EndHorizontal();
+                    EditorGUILayout.EndVertical();
                     EditorGUILayout.EndHorizontal();
 
                     _scrollViewPos = EditorGUILayout.BeginScrollView(_scrollViewPos, GUILayout.ExpandHeight(true));

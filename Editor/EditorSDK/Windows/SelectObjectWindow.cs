@@ -12,7 +12,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
         private Vector2 _scrollPos;
         private Transform _parent;
         private string _searchByName;
-        private string _searchByNameRx;
+        private string _appliedSearchByName;
         private bool _isHaveChild;
 
         private List<Transform> _foldOut;
@@ -22,7 +22,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         private Texture _hoverTexture;
         private Texture _selectTexture;
-        private Texture _isCanSelectTexture;
+        private Texture _cannotSelectTexture;
 
         private Transform _selectedObject;
 
@@ -35,11 +35,11 @@ namespace RaldaVio.SDK.EditorSDK.Windows
             _isHaveChild = _parent.childCount > 0;
             _foldOut = new List<Transform>();
             _searchByName = string.Empty;
-            _searchByNameRx = string.Empty;
+            _appliedSearchByName = string.Empty;
 
             _hoverTexture = GUIHelper.GetTextureWithColor(new Color(0, 0, 0, 0.2f));
             _selectTexture = GUIHelper.GetTextureWithColor(new Color(0f, 0f, 1.0f, 0.5f));
-            _isCanSelectTexture = GUIHelper.GetTextureWithColor(new Color(1f, 1f, 1f, 0.5f));
+            _cannotSelectTexture = GUIHelper.GetTextureWithColor(new Color(1f, 1f, 1f, 0.5f));
         }
 
         public override void OnLostFocus()
@@ -66,7 +66,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 if (GUILayout.Button("X"))
                 {
                     _searchByName = string.Empty;
-                    _searchByNameRx = string.Empty;
+                    _appliedSearchByName = string.Empty;
                     _selectedObject = null;
                     GUI.FocusControl(string.Empty);
                 }
@@ -145,7 +145,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
                     if (!canSelect.Item1 && child != _selectedObject)
                     {
-                        GUI.DrawTexture(backRect, _isCanSelectTexture, ScaleMode.StretchToFill);
+                        GUI.DrawTexture(backRect, _cannotSelectTexture, ScaleMode.StretchToFill);
                     }
 
                     if (child == _selectedObject)
@@ -220,13 +220,13 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         private void ShowObjectHierarchyByName(Transform parent)
         {
-            if (_searchByNameRx != _searchByName)
+            if (_appliedSearchByName != _searchByName)
             {
-                _searchByNameRx = _searchByName;
+                _appliedSearchByName = _searchByName;
                 _selectedObject = null;
             }
 
-            var children = parent.GetComponentsInChildren<Transform>(true).ToList().Where(x => x.name.ToLower().Contains(_searchByNameRx.ToLower())).ToList();
+            var children = parent.GetComponentsInChildren<Transform>(true).ToList().Where(x => x.name.ToLower().Contains(_appliedSearchByName.ToLower())).ToList();
 
             if (children == null || children.Count <= 0)
             {
@@ -252,7 +252,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
                     if (!canSelect.Item1 && child != _selectedObject)
                     {
-                        GUI.DrawTexture(backRect, _isCanSelectTexture, ScaleMode.StretchToFill);
+                        GUI.DrawTexture(backRect, _cannotSelectTexture, ScaleMode.StretchToFill);
                     }
 
                     if (child == _selectedObject)

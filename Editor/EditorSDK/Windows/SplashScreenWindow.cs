@@ -148,10 +148,8 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
             _verticalScrollStyle = new GUIStyle("verticalscrollbar");
             _verticalScrollStyle.normal.background = _verticalScrollBg;
-            _verticalScrollStyle.normal.background = _verticalScrollBg;
             _verticalScrollStyle.fixedWidth = 6f;
             _verticalScrollThumbStyle = new GUIStyle("verticalscrollbarthumb");
-            _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
             _verticalScrollThumbStyle.normal.background = _verticalScrollThumbBg;
             _verticalScrollThumbStyle.fixedWidth = 6f;
             
@@ -313,34 +311,34 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                     GUILayout.Space(10);
                     EditorGUILayout.BeginHorizontal(GUILayout.Height(25));
                     {
-                        Rect buttonsHolder = EditorGUILayout.BeginVertical(GUILayout.Height(25));
+                        Rect sdkDocBtnHolder = EditorGUILayout.BeginVertical(GUILayout.Height(25));
                         {
                             GUILayout.FlexibleSpace();
-                            _sdkDocBtn?.DrawButton(buttonsHolder);
+                            _sdkDocBtn?.DrawButton(sdkDocBtnHolder);
                         }
                         EditorGUILayout.EndVertical();
                         GUILayout.Space(10);
                         
-                        Rect buttonsHolder2 = EditorGUILayout.BeginVertical(GUILayout.Height(25));
+                        Rect dorranixWebBtnHolder = EditorGUILayout.BeginVertical(GUILayout.Height(25));
                         {
                             GUILayout.FlexibleSpace();
-                            _dorranixWebBtn?.DrawButton(buttonsHolder2);
+                            _dorranixWebBtn?.DrawButton(dorranixWebBtnHolder);
                         }
                         EditorGUILayout.EndVertical();
                         GUILayout.Space(10);
                         
-                        Rect buttonsHolder3 = EditorGUILayout.BeginVertical(GUILayout.Height(25));
+                        Rect helpBtnHolder = EditorGUILayout.BeginVertical(GUILayout.Height(25));
                         {
                             GUILayout.FlexibleSpace();
-                            _helpBtn?.DrawButton(buttonsHolder3);
+                            _helpBtn?.DrawButton(helpBtnHolder);
                         }
                         EditorGUILayout.EndVertical();
                         GUILayout.Space(10);
                         
-                        Rect buttonsHolder4 = EditorGUILayout.BeginVertical();
+                        Rect examplesBtnHolder = EditorGUILayout.BeginVertical();
                         {
                             GUILayout.FlexibleSpace();
-                            _examplesBtn?.DrawButton(buttonsHolder4);
+                            _examplesBtn?.DrawButton(examplesBtnHolder);
                         }
                         EditorGUILayout.EndVertical();
                     }
@@ -522,7 +520,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                         }
                         EditorGUILayout.EndHorizontal();
                         
-                        EditorGUILayout.LabelField("Current version: 0.5.3", _currentVersionStyle);
+                        EditorGUILayout.LabelField($"Current version: {DataController.CURRENT_VERSION_SDK}", _currentVersionStyle);
                         
                         GUILayout.Space(10);
                     }

@@ -194,10 +194,10 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 #endregion
 
                 #region Tabs
-                var oldscrollbarStyle = GUI.skin.verticalScrollbar;
-                var oldthumbVerticalScrollbarThumb = GUI.skin.verticalScrollbarThumb;
-                var oldverticalScrollbarUpButton = new GUIStyle("verticalscrollbarupbutton");
-                var oldverticalScrollbarDownButton = new GUIStyle("verticalscrollbardownbutton");
+                var oldVerticalScrollbar = GUI.skin.verticalScrollbar;
+                var oldVerticalScrollbarThumb = GUI.skin.verticalScrollbarThumb;
+                var oldVerticalScrollbarUpButton = new GUIStyle("verticalscrollbarupbutton");
+                var oldVerticalScrollbarDownButton = new GUIStyle("verticalscrollbardownbutton");
 
                 GUI.skin.verticalScrollbar = _verticalScrollStyle;
                 GUI.skin.verticalScrollbarThumb = _verticalScrollThumbStyle;
@@ -214,10 +214,10 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 _dorranixWorldTab.DrawContent();
                 EditorGUILayout.EndScrollView();
 
-                GUI.skin.verticalScrollbar = oldscrollbarStyle;
-                GUI.skin.verticalScrollbarThumb = oldthumbVerticalScrollbarThumb;
-                GUI.skin.verticalScrollbarUpButton = oldverticalScrollbarUpButton;
-                GUI.skin.verticalScrollbarDownButton = oldverticalScrollbarDownButton;
+                GUI.skin.verticalScrollbar = oldVerticalScrollbar;
+                GUI.skin.verticalScrollbarThumb = oldVerticalScrollbarThumb;
+                GUI.skin.verticalScrollbarUpButton = oldVerticalScrollbarUpButton;
+                GUI.skin.verticalScrollbarDownButton = oldVerticalScrollbarDownButton;
 
                 EditorGUILayout.EndVertical();
 

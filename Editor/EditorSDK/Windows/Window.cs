@@ -14,7 +14,7 @@ namespace RaldaVio.SDK.EditorSDK.Windows
 
         public static Window Generate<T>(WindowType windowType, string title, bool utility,Vector2 maxSize, Vector2 minSize) where T : class
         {
-            if (EditorHelper.NameOfCallingClass() != typeof(WindowGenerator))
+            if (EditorHelper.CallingClass() != typeof(WindowGenerator))
             {
                 Debug.LogError("You try open window from other class!!");
                 return null;
@@ -30,11 +30,11 @@ namespace RaldaVio.SDK.EditorSDK.Windows
                 case WindowType.BUILDING_INTERACTION:
 
                     var unityWindowType = (windowType == WindowType.IMPORT ? UnityEditorWindowType.ANIMATION : UnityEditorWindowType.INSPECTOR);
-                    var windows = WindowGenerator.GetUnityEditorWindow(unityWindowType);
+                    var unityWindow = WindowGenerator.GetUnityEditorWindow(unityWindowType);
 
-                    if (windows != null)
+                    if (unityWindow != null)
                     {
-                        var customWindowPos = windows.position.center - minSize / 2;
+                        var customWindowPos = unityWindow.position.center - minSize / 2;
 
                         _window.position = new Rect(customWindowPos, minSize);
                     }

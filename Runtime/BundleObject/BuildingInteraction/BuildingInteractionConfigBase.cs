@@ -26,7 +26,6 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 		public virtual (bool isValid, string errorMsg) Validate()
 		{
 			return (true, string.Empty);
-
 		}
 		
 		public void Init(BuildingInteractionObject interactionObj)

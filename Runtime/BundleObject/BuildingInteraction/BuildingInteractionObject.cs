@@ -49,7 +49,6 @@ namespace RaldaVio.SDK.BundleObject.BuildingInteraction
 			}
 
 			return InteractionConfig.Validate();
-
 		}
 
 		public void SelectObj(GameObject selectedObject)

@@ -22,7 +22,6 @@ namespace RaldaVio.SDK.DTO.BundleObject
             AttributeDTO attr = GetAttributeById(id);
             if(attr == null) return;
             attr.SetValue(value);
-
         }
     }
 }

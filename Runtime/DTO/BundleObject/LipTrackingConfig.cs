@@ -171,7 +171,6 @@ namespace RaldaVio.SDK.DTO.BundleObject
             for (int i = 0; i < mesh.blendShapeCount; i++)
             {
                 newBlendShapeNames[i] = mesh.GetBlendShapeName(i);
-
             }
             return newBlendShapeNames;
         }

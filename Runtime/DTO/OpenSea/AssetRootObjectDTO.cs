@@ -53,7 +53,6 @@ namespace RaldaVio.SDK.DTO.OpenSea
         {
             List<WorldAsset> list = new List<WorldAsset>();
             if (IsEmpty()) return list;
-
             foreach(Asset item in assets)
             {
                 WorldAsset asset = item.GetWorldAsset();
