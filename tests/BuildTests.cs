@@ -22,7 +22,7 @@ using Xunit;
 
 namespace RaldaVio.SDK.Tests
 {
-    // Issue 7: the Build & Upload window — validation against the server rules, price info, the encrypted bundle.
+    // The Build & Upload window — validation against the server rules, price info, the encrypted bundle.
     [Collection("Backend")]
     public class BuildTests : IDisposable
     {

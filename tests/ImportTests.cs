@@ -13,7 +13,7 @@ using Xunit;
 
 namespace RaldaVio.SDK.Tests
 {
-    // Issue 10: the Import window (files dragged in from outside the project) and the model import postprocessor.
+    // The Import window (files dragged in from outside the project) and the model import postprocessor.
     [Collection("Backend")]
     public class ImportTests : IDisposable
     {

@@ -21,7 +21,7 @@ using BIT = RaldaVio.SDK.BuildingInteractionType;
 
 namespace RaldaVio.SDK.Tests
 {
-    // Issue 6: the inspectors of the avatar, building item and world configs and of the building interactions, in the editor host.
+    // The inspectors of the avatar, building item and world configs and of the building interactions, in the editor host.
     [Collection("Backend")]
     public class InspectorTests : IDisposable
     {

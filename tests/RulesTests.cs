@@ -11,7 +11,7 @@ using static RaldaVio.SDK.DTO.OpenSea.AssetRootObjectDTO;
 
 namespace RaldaVio.SDK.Tests
 {
-    // Issue 2: the rules of files that compiled from the start (sizes, world tokens, rule lookups, hashes).
+    // The rules of the SDK's own helpers and DTOs (sizes, world tokens, rule lookups, hashes).
     public class RulesTests
     {
         private const long MB = 1024 * 1024;

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace RaldaVio.SDK.Tests
 {
-    // Issue 9: the Manage Uploaded Content window against the backend stand-in.
+    // The Manage Uploaded Content window against the backend stand-in.
     [Collection("Backend")]
     public class UploadedContentTests : IDisposable
     {
