@@ -188,7 +188,7 @@ namespace RaldaVio.SDK.Tests
         private static int PreviewWidth(JToken bundle) =>
             PngWidth(new WebClient().DownloadData(string.Format(URLContainer.BUNDLES_PREVIEW_LINK, (int)bundle["id"])));
 
-        // Job 1 as the editor joins it: Build & Upload builds the avatar, generates the view from UploadBundleView.prefab (test data:
+        // As the editor joins it: Build & Upload builds the avatar, generates the view from UploadBundleView.prefab (test data:
         // the prefab is a Unity asset not written here) and starts play mode; the user fills the view in and uploads.
         [Fact]
         public void Avatar_BuiltInTheEditor_IsUploadedFromThePrefabsView_AndOkLeavesPlayMode()
